@@ -1,0 +1,9 @@
+using RadialMenu.Controls.DropDown.Popup.Shadow.Models;
+using RadialMenu.Settings;
+
+namespace RadialMenu.Controls.DropDown.Popup.Shadow.Rendering;
+
+internal record ShadowRenderData(
+    ShadowModel ShadowControl,
+    ShadowSettings ShadowSettings
+);

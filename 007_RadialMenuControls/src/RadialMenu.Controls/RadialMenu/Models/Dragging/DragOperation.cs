@@ -1,0 +1,9 @@
+namespace RadialMenu.Controls.RadialMenu.Models.Dragging
+{
+    public enum DragOperation
+    {
+        forbidden,
+        drop,
+        unknown
+    }
+}

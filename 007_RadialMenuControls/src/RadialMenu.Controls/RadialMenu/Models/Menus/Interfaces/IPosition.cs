@@ -1,0 +1,13 @@
+using Eto.Drawing;
+
+namespace RadialMenu.Controls.RadialMenu.Models.Menus.Interfaces
+{
+    public interface IPosition
+    {
+        Point Position
+        {
+            get;
+            set;
+        }
+    }
+}

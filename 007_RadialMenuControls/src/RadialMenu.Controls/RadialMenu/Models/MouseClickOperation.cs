@@ -1,0 +1,11 @@
+namespace RadialMenu.Controls.RadialMenu.Models
+{
+    public enum MouseClickOperation
+    {
+        StartDrag,
+        ExecuteLeftRhinoCommand,
+        ExecuteRightRhinoCommand,
+        ShowContextMenu,
+        Unknown
+    }
+}

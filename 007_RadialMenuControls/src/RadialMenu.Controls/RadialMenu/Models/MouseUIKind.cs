@@ -1,0 +1,12 @@
+namespace RadialMenu.Controls.RadialMenu.Models
+{
+    /// <summary>
+    /// is used in the RadialMenuControl class.
+    /// </summary>
+    public enum MouseUIKind
+    {
+
+        MenuItem,
+        UIElement
+    }
+}

@@ -1,0 +1,24 @@
+namespace RadialMenu.Controls.RadialMenu.Rendering.Drawers;
+
+using System;
+
+using RadialMenu.Controls.Base.Rendering.Drawers;
+using RadialMenu.Controls.RadialMenu.Models.Menus;
+using RadialMenu.Controls.RadialMenu.Models.Menus.Interfaces;
+
+public class SkiaDrawerFactory
+    : IDrawerFactory<IUIElement>
+{
+    public IDrawer GetDrawer(IUIElement element)
+    {
+        IDrawer drawer = element switch
+        {
+            Submenu _ => new SubmenuSkiaDrawer(),
+            MenuItem _ => new SegmentSkiaDrawer(),
+            CentralCircle _ => new CentraCircleSkiaDrawer(),
+            _ => throw new ArgumentException("No drawer registered for type " + element.GetType().Name)
+        };
+
+        return drawer;
+    }
+}
