@@ -46,10 +46,7 @@ public static class Colors
     public static Color White => Color.FromArgb(255, 255, 255);
 }
 
-public record struct Point(int X, int Y)
-{
-    public static implicit operator PointF(Point p) => new(p.X, p.Y);
-}
+public record struct Point(int X, int Y);
 
 public record struct PointF(float X, float Y);
 
@@ -149,7 +146,7 @@ public class Graphics : IDisposable
 
     public void DrawImage(Image image, RectangleF destination)
     {
-        using var paint = new SKPaint { FilterQuality = SKFilterQuality.High, IsAntialias = true };
+        using var paint = new SKPaint { FilterQuality = SKFilterQuality.High };
         _canvas.DrawBitmap(image.Pixels, new SKRect(destination.X, destination.Y, destination.X + destination.Width, destination.Y + destination.Height), paint);
     }
 
