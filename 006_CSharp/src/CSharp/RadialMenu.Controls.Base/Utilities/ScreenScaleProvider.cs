@@ -18,6 +18,7 @@ namespace RadialMenu.Controls.Base.Utilities
 
         public float GetScreenScale()
         {
+            if (!OperatingSystem.IsWindows()) return 1f;
             IntPtr hdc = GetDC(IntPtr.Zero);
             try
             {

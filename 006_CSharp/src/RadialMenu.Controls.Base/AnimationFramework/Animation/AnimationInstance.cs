@@ -288,10 +288,10 @@ public class AnimationInstance : IAnimationInstance
     private static Color LerpColor(Color a, Color b, float t)
     {
         return Color.FromArgb(
-            (int)(a.Ab + (b.Ab - a.Ab) * t),
             (int)(a.Rb + (b.Rb - a.Rb) * t),
             (int)(a.Gb + (b.Gb - a.Gb) * t),
-            (int)(a.Bb + (b.Bb - a.Bb) * t)
+            (int)(a.Bb + (b.Bb - a.Bb) * t),
+            (int)(a.Ab + (b.Ab - a.Ab) * t)
         );
     }
 
