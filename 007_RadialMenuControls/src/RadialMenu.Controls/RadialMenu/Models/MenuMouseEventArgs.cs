@@ -9,7 +9,7 @@ namespace RadialMenu.Controls.RadialMenu.Models
     /// <summary>
     /// stores the result of the hit-test and the mouse position
     /// </summary>
-    public class MenuMouseEventArgs : EventArgs
+    public partial class MenuMouseEventArgs : EventArgs
     {
         public IElement MenuElement { get; } = null;
 

@@ -243,7 +243,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
             {
                 return true; // Rhino items can be dropped on any segment
             }
-            if(source.DragObjectType == DragSourceType.Segment && source.MenuItem != null)
+            if(source.DragObjectType == DragSourceType.radialMenuItem && source.MenuItem != null)
             {
                 // Segments with their own submenu can only be reordered within the same level
                 return !source.MenuItem.HasOriginalChildren || Level == source.MenuItem.Level;
@@ -356,7 +356,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
 
             // Revert a running hover animation, otherwise start a new one
             IAnimationInstance existingAnimation = ComponentAnimationController.GetAnimation("Hover");
-            if (existingAnimation != null && existingAnimation.State == AnimationState.Running)
+            if (existingAnimation != null && existingAnimation.State == AnimationState.Playing)
             {
                 existingAnimation.Revert();
             }else
@@ -365,7 +365,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                     AnimationProperties.HoverIntensity,
                     targetIntensity,
                     Config.Animation.MenuItemAnimationDurationMs,
-                    AnimationPriority.User,
+                    AnimationPriority.Normal,
                     "Cubic",
                     null);
                        

@@ -1,7 +1,6 @@
 using RadialMenu.Application.Serialization.Models;
 using RadialMenu.Application.Serialization.Services;
 using RadialMenu.Controls.RadialMenu.Models.Menus;
-using RadialMenu.Controls.RadialMenu.Models.Menus.Elements;
 using RadialMenu.Controls.RadialMenu.Models.Menus.Interfaces;
 using RadialMenu.Controls.RadialMenu.Models.Settings;
 using Eto.Drawing;

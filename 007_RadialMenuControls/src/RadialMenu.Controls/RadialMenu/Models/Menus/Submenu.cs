@@ -81,9 +81,9 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                 if (IsOpen) return true;
 
                 // Check open and close animations
-                if (ComponentAnimationController.GetAllAnimations().Any(animation => animation.State == AnimationState.Running)) return true;
+                if (ComponentAnimationController.GetAllAnimations().Any(animation => animation.State == AnimationState.Playing)) return true;
 
-                if (ComponentAnimationController.GetAllAnimationGroups().Any(animation => animation.State == AnimationState.Running)) return true;
+                if (ComponentAnimationController.GetAllAnimationGroups().Any(animation => animation.State == AnimationState.Playing)) return true;
 
                 return false;
             }
@@ -315,7 +315,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                     builder.Animate("Alpha")
                                 .To(0f) // Target value
                                 .Duration(totalDuration) // Total animation time in ms
-                                .Curve(AnimationCurve.EaseInOutCubic); // Easing curve
+                                .Curve(AnimationCurve.EaseInOut); // Easing curve
                 }                 
                 )
             };
@@ -583,7 +583,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                            .From(0f)
                            .To(1f)
                            .Duration(totalDuration)
-                           .Curve(AnimationCurve.LinearLibertySmooth);
+                           .Curve(AnimationCurve.Linear);
                 });
             }
 
@@ -602,7 +602,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                            .From(offset)
                            .To(0f)
                            .Duration(totalDuration)
-                           .Curve(AnimationCurve.LinearLibertySmooth);
+                           .Curve(AnimationCurve.Linear);
                 });
 
 
@@ -613,7 +613,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                            .From(scaleStart)
                            .To(1f)
                            .Duration(totalDuration)
-                           .Curve(AnimationCurve.EaseOutCubic);
+                           .Curve(AnimationCurve.EaseOut);
                 });
             }
 

@@ -7,7 +7,7 @@ namespace RadialMenu.Controls.RadialMenu.Models;
 /// <summary>
 /// Represents radial menu mouse move event data.
 /// </summary>
-public class MenuMouseEventArgs: EventArgs
+public partial class MenuMouseEventArgs: EventArgs
 {
     #region Fields
 
@@ -23,12 +23,12 @@ public class MenuMouseEventArgs: EventArgs
     /// <summary>
     /// Source where mouse was before the event.
     /// </summary>
-    public (IContainer Container, IElement Element) Source { get; }
+    public (IContainer @interface, IElement segment) Source { get; }
 
     /// <summary>
     /// Destination where mouse is now.
     /// </summary>
-    public (IContainer Container, IElement Element) Destination { get; }
+    public (IContainer @interface, IElement segment) Destination { get; }
 
     #endregion
 
@@ -41,8 +41,8 @@ public class MenuMouseEventArgs: EventArgs
     /// <param name="destination">Destination where mouse is now.</param>
     /// <param name="ev">Original mouse event.</param>
     public MenuMouseEventArgs(
-            (IContainer Container, IElement Element) source,
-            (IContainer Container, IElement Element) destination,
+            (IContainer @interface, IElement segment) source,
+            (IContainer @interface, IElement segment) destination,
             MouseEventArgs ev)
     {
         OriginalMouseEvent = ev;
