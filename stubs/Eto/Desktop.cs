@@ -1,9 +1,12 @@
 // Stand-in for the screen under Eto.Forms (Eto is not served here): the host's side of the desktop.
-// It knows the visible windows, moves the mouse and presses buttons at screen points (raising the events of
-// the control under the point, in its own coordinates), runs started UITimers and queued AsyncInvoke actions
-// while the host runs the UI loop, and paints the visible windows into one PNG through SkiaSharp.
+// It knows the visible windows, moves the mouse and presses buttons at screen points (posting each press to the
+// AppKit stand-in's monitors first, then raising the events of the control under the point, in its own
+// coordinates), runs started UITimers and queued AsyncInvoke actions while the host runs the UI loop, and paints
+// the visible windows into one PNG through SkiaSharp.
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using AppKit;
+using CoreGraphics;
 using Eto.Drawing;
 using SkiaSharp;
 
@@ -27,12 +30,6 @@ public static class Desktop
     /// <summary>The visible windows, bottom to top as last shown (topmost ones above the others when drawn and hit).</summary>
     public static IReadOnlyList<Window> Windows => _windows;
 
-    /// <summary>
-    /// Raised for every press with the screen point before any window sees it (a global mouse hook's view);
-    /// setting Handled consumes the press and its release.
-    /// </summary>
-    public static event EventHandler<MouseEventArgs>? MousePressed;
-
     internal static void Show(Window window)
     {
         _windows.Remove(window);
@@ -55,13 +52,18 @@ public static class Desktop
         control?.OnMouseMove(_Args(window!, screenPoint));
     }
 
-    /// <summary>Presses a button at a screen point (moving the mouse there first): MousePressed, then MouseDown on the control under it.</summary>
+    /// <summary>
+    /// Presses a button at a screen point (moving the mouse there first): it is posted to AppKit's mouse-down monitors
+    /// (as another application's press when no window is under it), then, unless a monitor consumed it (press and
+    /// release), MouseDown is raised on the control under it.
+    /// </summary>
     public static void Press(PointF screenPoint, MouseButtons button, Keys modifiers)
     {
         if (screenPoint != Mouse.Position) MoveMouse(screenPoint);
-        var hook = new MouseEventArgs(button, modifiers, screenPoint);
-        MousePressed?.Invoke(null, hook);
-        if (hook.Handled)
+        var flags = (modifiers.HasFlag(Keys.Shift) ? NSEventModifierMask.ShiftKeyMask : 0) | (modifiers.HasFlag(Keys.Control) ? NSEventModifierMask.ControlKeyMask : 0)
+            | (modifiers.HasFlag(Keys.Alt) ? NSEventModifierMask.AlternateKeyMask : 0) | (modifiers.HasFlag(Keys.Application) ? NSEventModifierMask.CommandKeyMask : 0);
+        if (NSEvent.PostMouseDown(button == MouseButtons.Primary ? 0 : button == MouseButtons.Alternate ? 1 : 2, flags,
+            new CGPoint(screenPoint.X, screenPoint.Y), _Hit(screenPoint).Item1 == null))
         {
             _swallowed |= button;
             return;

@@ -11,9 +11,6 @@ public class RhinoObject
     public ObjectType ObjectType { get; }
 
     internal bool Selected { get; set; }
-
-    /// <summary>1 when the object is selected, else 0.</summary>
-    public int IsSelected(bool checkSubObjects) => Selected ? 1 : 0;
 }
 
 public sealed class RhinoObjectSelectionEventArgs : EventArgs

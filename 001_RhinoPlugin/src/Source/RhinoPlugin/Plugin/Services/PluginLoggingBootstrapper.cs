@@ -12,7 +12,7 @@ namespace RhinoPlugin.Plugin.Services
         {
             string logsPath = Path.Combine(workingDirectory, "logs");
             List<LoggerType> enabledLoggers = ParseEnabledLoggers();
-            LoggersManager.InitializeLoggers(logsPath, enabledLoggers, ignoreConfigFile: true);
+            LoggersManager.InitializeLoggers(logsPath, enabledLoggers, logDebugMessages: true);
         }
 
         private static List<LoggerType> ParseEnabledLoggers()
