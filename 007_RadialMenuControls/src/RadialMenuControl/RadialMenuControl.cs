@@ -171,6 +171,15 @@ public class RadialMenuControl : CompositeSkiaCtrl<RadialMenuViewModel, IUIEleme
 	////////////////////////////////////////////
 	#region Mouse Event Handler
 
+	protected override void InitMouseEvents()
+	{
+		base.MouseMove += PerformMouseMoved;
+		base.MouseEnter += PerformMouseEnter;
+		base.MouseLeave += PerformMouseLeave;
+		base.MouseDown += PerformMouseDown;
+		base.MouseUp += PerformMouseUp;
+	}
+
 	private void PerformMouseMoved(object? s, MouseEventArgs e)
 	{
 		if (EnableGlobalMouseTracking is false)

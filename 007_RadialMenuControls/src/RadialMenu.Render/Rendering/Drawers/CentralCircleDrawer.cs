@@ -1,9 +1,9 @@
-namespace RadialMenu.Controls.RadialMenu.Rendering.Drawers;
-
 using RadialMenu.Controls.Base.Rendering.Drawers;
 using RadialMenu.Controls.RadialMenu.Models.Menus;
 
 using SkiaSharp;
+
+namespace RadialMenu.Controls.RadialMenu.Rendering.Drawers;
 
 public class CentraCircleSkiaDrawer : DrawerBase<CentralCircle>
 {

@@ -1,10 +1,10 @@
-namespace RadialMenu.Controls.RadialMenu.Rendering.Drawers;
-
 using System;
 
 using RadialMenu.Controls.Base.Rendering.Drawers;
 using RadialMenu.Controls.RadialMenu.Models.Menus;
 using RadialMenu.Controls.RadialMenu.Models.Menus.Interfaces;
+
+namespace RadialMenu.Controls.RadialMenu.Rendering.Drawers;
 
 public class SkiaDrawerFactory
     : IDrawerFactory<IUIElement>

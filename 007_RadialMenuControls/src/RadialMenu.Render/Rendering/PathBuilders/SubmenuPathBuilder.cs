@@ -1,5 +1,3 @@
-namespace RadialMenu.Controls.RadialMenu.Rendering.PathBuilders;
-
 using System.Collections.Generic;
 using System.Linq;
 
@@ -11,6 +9,8 @@ using RadialMenu.Controls.RadialMenu.Rendering.PathBuilders.CommonUtils;
 using RadialMenu.Utilities.Loggers;
 
 using SkiaSharp;
+
+namespace RadialMenu.Controls.RadialMenu.Rendering.PathBuilders;
 
 public class SubmenuPathBuilder : PathBuilder<Submenu>
 {

@@ -77,7 +77,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
         {
             ID = guid;
             Config = config;
-            Radius = config.Shape.CenterRadius;
+            Radius = config?.Shape.CenterRadius ?? 0;
             _InitializeAnimationFramework();
         }
         public static class CentralCircleProperties

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Eto.Forms;
 using RadialMenu.Controls.Base.Rendering.PathBuilders;
-using RadialMenu.Controls.RadialMenu.Extensions;
 using RadialMenu.Controls.RadialMenu.Models;
 using RadialMenu.Controls.RadialMenu.Models.Menus;
 using RadialMenu.Controls.RadialMenu.Models.Menus.Interfaces;

@@ -10,8 +10,6 @@ using RadialMenu.Controls.RadialMenu.Rendering.PathBuilders;
 using RadialMenu.Controls.RadialMenu.Rendering.Renderer;
 using RadialMenu.Controls.RadialMenu.ViewModel.Mouse;
 using RadialMenu.Controls.RadialMenu.ViewModel.Mouse.Handlers;
-using RadialMenu.Controls.RadialMenu.ViewModel.Mouse.Handlers.Menus;
-using RadialMenu.Settings.ModelNode;
 using RadialMenu.Utilities.Loggers;
 using SkiaSharp;
 
@@ -175,7 +173,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
                 }
                 else
                 {
-                    destSubmenu = e.Destination.segment?.Child;
+                    destSubmenu = e.Destination.segment?.Child as Submenu;
                 }
             }
 
@@ -251,6 +249,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
             _MenuContents = menuContents;
 
             _ApplyRadialSettingsToMenuHierarchy();
+            _MenuContents.Root.Open();
 
             RadialMenuRenderData data = _BuildRenderData();
             _MouseHandlerContext = new MouseHandlerContext(data, _MouseHandlerContext.ControlLocalCoordinates, _MouseHandlerContext.CaptureModeEnabled);
@@ -309,6 +308,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
 
         private void _ApplyRadialSettingsToMenuHierarchy()
         {
+            if (_MenuContents is null || _RadialMenuSettings is null) return;
             foreach (var submenus in _MenuContents)
             {
                 foreach (Submenu submenu in submenus.Value)

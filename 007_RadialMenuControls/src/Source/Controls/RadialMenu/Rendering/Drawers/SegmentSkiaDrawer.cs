@@ -3,7 +3,6 @@ using Eto.Drawing;
 using NLog;
 using RadialMenu.Controls.Base.Rendering.Drawers;
 using RadialMenu.Controls.RadialMenu.Models.Menus;
-using RadialMenu.Controls.RadialMenu.Rendering.Context;
 using SkiaSharp;
 
 namespace RadialMenu.Controls.RadialMenu.Rendering.Drawers;

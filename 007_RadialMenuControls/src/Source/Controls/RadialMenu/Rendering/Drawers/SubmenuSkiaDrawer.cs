@@ -1,7 +1,6 @@
 using Eto.Forms;
 using RadialMenu.Controls.Base.Rendering.Drawers;
 using RadialMenu.Controls.RadialMenu.Models.Menus;
-using RadialMenu.Controls.RadialMenu.Rendering.Context;
 using RadialMenu.Settings;
 using RadialMenu.Utilities;
 using SkiaSharp;
