@@ -1,4 +1,5 @@
 using Rhino;
+using Rhino.DocObjects;
 using Rhino.PlugIns;
 using RhinoPlugin.Plugin.Services;
 using System;
