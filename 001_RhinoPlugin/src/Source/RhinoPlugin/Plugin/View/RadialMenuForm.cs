@@ -89,7 +89,6 @@ namespace RadialMenu.Application.View
             _rulesEngine = new SmartConfigRulesEngine(Dependencies.SmartRulesSettingsService.Load());
             int menuSize = (int)_settings.RadialMenuSettings.Shape.GetMaxMenuSize();
             Size = new Size(menuSize, menuSize);
-            _menuControl.Size = Size;
             _menuControl.SetRadialMenuSettings(_settings.RadialMenuSettings);
             _configName = null;
             RhinoSelectionChanged(_selectedObjects);
