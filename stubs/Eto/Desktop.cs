@@ -54,23 +54,23 @@ public static class Desktop
 
     /// <summary>
     /// Presses a button at a screen point (moving the mouse there first): it is posted to AppKit's mouse-down monitors
-    /// (as another application's press when no window is under it), then, unless a monitor consumed it (press and
-    /// release), MouseDown is raised on the control under it.
+    /// (as another application's press when no window is under it), then, unless a monitor consumed it or it went down
+    /// on no window (press and release), MouseDown is raised on the control that was under it.
     /// </summary>
     public static void Press(PointF screenPoint, MouseButtons button, Keys modifiers)
     {
         if (screenPoint != Mouse.Position) MoveMouse(screenPoint);
         var flags = (modifiers.HasFlag(Keys.Shift) ? NSEventModifierMask.ShiftKeyMask : 0) | (modifiers.HasFlag(Keys.Control) ? NSEventModifierMask.ControlKeyMask : 0)
             | (modifiers.HasFlag(Keys.Alt) ? NSEventModifierMask.AlternateKeyMask : 0) | (modifiers.HasFlag(Keys.Application) ? NSEventModifierMask.CommandKeyMask : 0);
+        var (window, control) = _Hit(screenPoint);
         if (NSEvent.PostMouseDown(button == MouseButtons.Primary ? 0 : button == MouseButtons.Alternate ? 1 : 2, flags,
-            new CGPoint(screenPoint.X, screenPoint.Y), _Hit(screenPoint).Item1 == null))
+            new CGPoint(screenPoint.X, screenPoint.Y), window == null) || control == null)
         {
             _swallowed |= button;
             return;
         }
         _pressed |= button;
-        var (window, control) = _Hit(screenPoint);
-        control?.OnMouseDown(new MouseEventArgs(button, modifiers, _Local(window!, screenPoint)));
+        control.OnMouseDown(new MouseEventArgs(button, modifiers, _Local(window!, screenPoint)));
     }
 
     /// <summary>Releases a button at a screen point (moving the mouse there first): MouseUp on the control under it.</summary>

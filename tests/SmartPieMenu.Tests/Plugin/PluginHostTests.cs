@@ -1,6 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using RadialMenu.Application.Licensing;
+using RadialMenu.Application.Serialization.Services;
 using RadialMenu.Application.Storage.Services;
 using RadialMenu.Application.View;
 using Rhino;
@@ -39,6 +40,20 @@ public sealed class PluginHostTests : IDisposable
     {
         _documents.Add(RhinoDoc.New());
         return _documents[^1];
+    }
+
+    // Starts the trial in the settings folder; with the demo's settings and Default menu written there, the menu reopening where it was.
+    private async Task StartTrial(bool demoFilesAtLastKnownPosition)
+    {
+        Assert.True((await ApplicationLicenseManagerFactory.Create(_root).StartTrialAsync()).Succeeded);
+        if (!demoFilesAtLastKnownPosition) return;
+        var changed = new AppSettingsService(_root, new DemoEmbeddedAppSettingsStorageBackend(_root)).Load();
+        changed.General.OpenMenuAtLastKnownPosition = true;
+        var settings = new AppSettingsService(_root);
+        settings.Replace(changed);
+        settings.Save();
+        var demoMenus = new MenuDataSettingsService(_root, new DemoEmbeddedStorageBackend(_root), new DemoEmbeddedIconStorageBackend(_root));
+        new MenuDataSettingsService(_root).WriteToDisk("Default", demoMenus.ReadFromDisk("Default"));
     }
 
     private static RadialMenuForm? Menu => Desktop.Windows.OfType<RadialMenuForm>().SingleOrDefault();
@@ -89,19 +104,34 @@ public sealed class PluginHostTests : IDisposable
     [Fact]
     public async Task WithOpenMenuAtLastKnownPositionTheMenuReopensWhereItWas()
     {
-        Assert.True((await ApplicationLicenseManagerFactory.Create(_root).StartTrialAsync()).Succeeded);
-        var settings = new AppSettingsService(_root);
-        var changed = settings.Load();
-        changed.General.OpenMenuAtLastKnownPosition = true;
-        settings.Replace(changed);
-        settings.Save();
-
+        await StartTrial(demoFilesAtLastKnownPosition: true);
         Start();
         OpenAtCursor();
         Command.Run("SmartPieMenu");
         Desktop.MoveMouse(new PointF(300, 300));
         Command.Run("SmartPieMenu");
         Assert.Equal(Cursor, MenuCenter(Menu!));
+    }
+
+    [Fact]
+    public async Task AConfigurationWithNoMenuFileShowsOnlyTheCentralCircle()
+    {
+        await StartTrial(demoFilesAtLastKnownPosition: false);
+        Start();
+        OpenAtCursor();
+        Assert.True(Painted(Cursor));
+        Assert.False(Painted(At(30, 115)));
+        foreach (var button in new[] { MouseButtons.Primary, MouseButtons.Alternate, MouseButtons.Middle })
+        {
+            Click(Cursor, button);
+            Click(At(30, 115), button);
+        }
+
+        Command.Run("SmartPieMenu");
+        Assert.Null(Menu);
+        OpenAtCursor();
+        Assert.True(Painted(Cursor));
+        Assert.Empty(RhinoApp.MenuScripts);
     }
 
     [Fact]
@@ -150,17 +180,24 @@ public sealed class PluginHostTests : IDisposable
     }
 
     [Fact]
-    public void TheConfiguredLaunchTriggerTogglesTheMenu()
+    public async Task TheConfiguredLaunchTriggerTogglesTheMenu()
     {
+        await StartTrial(demoFilesAtLastKnownPosition: true);
         Start();
         Desktop.Press(Cursor, MouseButtons.Middle, Keys.None);
         Desktop.Release(Cursor, MouseButtons.Middle, Keys.None);
         Assert.Equal(Cursor, MenuCenter(Menu!));
+        Desktop.RunUiLoop(400);
 
         Desktop.Press(Cursor, MouseButtons.Middle, Keys.Shift);
         Assert.NotNull(Menu);
-        Desktop.Press(Cursor, MouseButtons.Middle, Keys.None);
+        Click(Cursor, MouseButtons.Middle);
         Assert.Null(Menu);
+
+        // The menu reopens at its last place under the trigger's press, which stays another application's press.
+        Click(At(30, 115), MouseButtons.Middle);
+        Assert.Equal(Cursor, MenuCenter(Menu!));
+        Assert.Empty(RhinoApp.MenuScripts);
     }
 
     [Fact]

@@ -106,7 +106,7 @@ namespace RadialMenu.Application.View
             _configName = configName;
             string json = Dependencies.MenuDataSettingsService.ReadFromDisk(configName);
             _menuControl.SetMenuContents(string.IsNullOrEmpty(json)
-                ? new MenuContents { [0] = new Submenus { new Submenu(Guid.NewGuid(), _settings.RadialMenuSettings) } }
+                ? new MenuContents()
                 : Dependencies.MenuDataSettingsService.Deserialize(json, _settings.RadialMenuSettings));
             _menuControl.Invalidate(-1);
         }

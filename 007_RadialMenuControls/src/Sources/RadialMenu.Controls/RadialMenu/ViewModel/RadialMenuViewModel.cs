@@ -249,7 +249,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
             _MenuContents = menuContents;
 
             _ApplyRadialSettingsToMenuHierarchy();
-            _MenuContents.Root.Open();
+            if (_MenuContents.ContainsKey(0)) _MenuContents.Root.Open();
 
             RadialMenuRenderData data = _BuildRenderData();
             _MouseHandlerContext = new MouseHandlerContext(data, _MouseHandlerContext.ControlLocalCoordinates, _MouseHandlerContext.CaptureModeEnabled);
