@@ -112,8 +112,39 @@ public class AnimationFrameworkTests
         controller.StartAnimation("B", 10f, 100f);
         controller.Update(40f);
         controller.GetAnimation("B")!.Revert();
-        controller.Update(200f);
+        controller.Update(10f);
+        Assert.Equal(3f, model.GetProperty<float>("B"), 3);
+        controller.Update(30f);
         Assert.Equal(0f, model.GetProperty<float>("B"));
+        Assert.Equal(AnimationState.Completed, controller.GetAnimation("B")!.State);
+    }
+
+    [Fact]
+    public void RevertedSequentialGroupReturnsFromWhereItStandsAndSkipsWhatNeverRan()
+    {
+        var model = new Model();
+        var controller = model.ComponentAnimationController;
+        var group = controller.StartSequential("seq",
+            b => b.Animate("A").To(1f).Duration(100f),
+            b => b.Animate("B").To(1f).Duration(100f));
+        controller.Update(50f);
+
+        group.Revert();
+        Assert.Equal(0.5f, model.GetProperty<float>("A"), 3);
+        controller.Update(50f);
+        Assert.Equal(0.25f, model.GetProperty<float>("A"), 3);
+        for (int i = 0; i < 4; i++) controller.Update(50f);
+        Assert.Equal((0f, 0f), (model.GetProperty<float>("A"), model.GetProperty<float>("B")));
+        Assert.Equal(AnimationState.Completed, group.State);
+    }
+
+    [Fact]
+    public void BuilderStartsFromItsExplicitStartValue()
+    {
+        var model = new Model();
+        model.ComponentAnimationController.Animate("A").From(5f).To(10f).Duration(100f).Start();
+        model.ComponentAnimationController.Update(50f);
+        Assert.Equal(7.5f, model.GetProperty<float>("A"), 3);
     }
 
     [Fact]

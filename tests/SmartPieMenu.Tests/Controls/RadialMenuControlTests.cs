@@ -2,11 +2,14 @@ using Eto.Drawing;
 using Eto.Forms;
 using RadialMenu.Application.Serialization.Services;
 using RadialMenu.Application.Storage.Services;
+using RadialMenu.Controls.Base.Rendering;
+using RadialMenu.Controls.Base.Rendering.Renderers;
 using RadialMenu.Controls.RadialMenu;
 using RadialMenu.Controls.RadialMenu.Models;
 using RadialMenu.Controls.RadialMenu.Models.Menus;
 using RadialMenu.Controls.RadialMenu.Models.Menus.Interfaces;
 using RadialMenu.Controls.RadialMenu.Models.Settings;
+using SkiaSharp;
 using Xunit;
 
 namespace SmartPieMenu.Tests.Controls;
@@ -162,5 +165,28 @@ public class RadialMenuControlTests
 
         AssertShows(settings.Theme.MenuItemNormalColor, settings.Animation.MenuItemDefaultOpacity, At(30, 115));
         AssertShows(settings.Theme.CentralCircleColor, settings.Theme.CentralCircleOpacity, new PointF(Cx, Cy));
+    }
+
+    private sealed class ShadowRenderer() : ControlRendererBase<object, object>(null!, null!, null!)
+    {
+        protected override void PrepareMaskForElement(object element, IDrawContext context) { }
+        public override bool Animate(float elapsedMs, object renderData) => false;
+        public override bool Render(object renderData, IDrawContext context, SKCanvas canvas) => false;
+        public bool Draw(SKPath path, SKCanvas canvas) => DrawShadowFromPath(path, 10, 10, 0, SKColors.Black, canvas);
+    }
+
+    [Fact]
+    public void AShadowShowsOutsideItsShapeAndNotUnderIt()
+    {
+        using var bitmap = new SKBitmap(100, 100);
+        bitmap.Erase(SKColors.Transparent);
+        using var canvas = new SKCanvas(bitmap);
+        using var path = new SKPath();
+        path.AddRect(new SKRect(20, 20, 60, 60)); // padded by 10 to (30, 30, 70, 70), its shadow at (40, 40, 80, 80)
+
+        Assert.True(new ShadowRenderer().Draw(path, canvas));
+        canvas.Flush();
+        Assert.Equal(255, bitmap.GetPixel(75, 75).Alpha);
+        Assert.Equal(0, bitmap.GetPixel(50, 50).Alpha);
     }
 }

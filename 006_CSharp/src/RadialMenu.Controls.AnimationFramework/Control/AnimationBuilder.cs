@@ -110,7 +110,8 @@ public class AnimationBuilder : IAnimationBuilder
       this._Duration,
       this._Priority,
       this._CurveName ?? this._Curve?.Name ?? "Linear",
-      this._AnimationId
+      this._AnimationId,
+      this._HasExplicitFrom ? this._FromValue : null
     );
     
     // If we have callbacks, get the actual instance from the queue and set them

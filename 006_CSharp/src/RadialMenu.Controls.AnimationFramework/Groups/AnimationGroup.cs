@@ -165,10 +165,11 @@ public class AnimationGroup : IAnimationGroup
       reversedAnimations.Add(reversedAnimation);
     }
 
-    // Finally, revert all future animations in reverse order
+    // Finally, revert all future animations in reverse order; one that never started changed nothing
     for (int i = this.Animations.Count -1; i > this._CurrentSequentialIndex; i--)
     {
       var animation = this.Animations[i];
+      if (animation.StartValue == null) continue;
       var reversedAnimation = this._CreateReversedAnimation(animation);
       reversedAnimations.Add(reversedAnimation);
     }
@@ -191,7 +192,7 @@ public class AnimationGroup : IAnimationGroup
     return new AnimationInstance(
       original.PropertyName,
       property,
-      original.TargetValue,  // Swap: current target becomes new start
+      null,                  // Start from the current value: where the animation stands, or the target it reached
       original.StartValue,   // Swap: original start becomes new target  
       original.Duration,
       original.Curve,

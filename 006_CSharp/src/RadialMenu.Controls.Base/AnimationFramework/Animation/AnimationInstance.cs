@@ -200,14 +200,14 @@ public class AnimationInstance : IAnimationInstance
     public void Revert()
     {
         // Store current values
-        var currentActualValue = _Property.CurrentValue;
+        var originalTarget = TargetValue;
         var originalStart = StartValue;
 
         // The reversed animation continues from the mirrored progress
         var newProgress = 1.0f - Progress;
 
-        // Swap start and target values
-        StartValue = currentActualValue;
+        // Swap start and target values, so the mirrored progress lands on the current value
+        StartValue = originalTarget;
         TargetValue = originalStart!;
 
         Progress = newProgress;

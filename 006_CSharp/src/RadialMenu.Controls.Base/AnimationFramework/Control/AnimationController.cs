@@ -103,6 +103,7 @@ public class AnimationController : IAnimationController
     /// <param name="priority">The priority of the animation.</param>
     /// <param name="curveName">The name of the curve to use.</param>
     /// <param name="animationId">Optional ID for the animation.</param>
+    /// <param name="startValue">The start value, or null to use the current value.</param>
     /// <returns>The ID of the started animation.</returns>
     public string? StartAnimation(
         string propertyName,
@@ -110,7 +111,8 @@ public class AnimationController : IAnimationController
         float duration,
         AnimationPriority priority = AnimationPriority.Normal,
         string curveName = "Linear",
-        string? animationId = null)
+        string? animationId = null,
+        object? startValue = null)
     {
         // Check if animations are blocked
         if (IsBlocked && priority < _BlockingPriority)
@@ -144,7 +146,7 @@ public class AnimationController : IAnimationController
         var animation = new AnimationInstance(
             propertyName,
             propertyDescriptor,
-            null, // Use current value as start value
+            startValue, // Null uses the current value as start value
             targetValue,
             duration,
             curve,

@@ -58,6 +58,7 @@ public interface IAnimationController
     /// <param name="priority">The priority of the animation.</param>
     /// <param name="curveName">The name of the curve to use.</param>
     /// <param name="animationId">Optional ID for the animation.</param>
+    /// <param name="startValue">The start value, or null to use the current value.</param>
     /// <returns>The ID of the started animation.</returns>
     string? StartAnimation(
         string propertyName, 
@@ -65,7 +66,8 @@ public interface IAnimationController
         float duration, 
         AnimationPriority priority = AnimationPriority.Normal,
         string curveName = "Linear",
-        string? animationId = null);
+        string? animationId = null,
+        object? startValue = null);
     
     /// <summary>
     /// Stops an animation on a property.

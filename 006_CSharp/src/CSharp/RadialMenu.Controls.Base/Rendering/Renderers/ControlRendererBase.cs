@@ -233,7 +233,7 @@ namespace RadialMenu.Controls.Base.Rendering.Renderers
             ));
             
             canvas.Save();
-            canvas.ClipPath(paddedContentPath, antialias: true);
+            canvas.ClipPath(paddedContentPath, SKClipOperation.Difference, antialias: true);
 
             using (SKPaint shadowPaint = new SKPaint
             {
