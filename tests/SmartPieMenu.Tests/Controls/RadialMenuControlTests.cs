@@ -144,7 +144,15 @@ public class RadialMenuControlTests
         }
 
         Desktop.MoveMouse(At(90, 67));
-        Assert.IsType<CentralCircle>(control.CurrentHoveredElement);
+        var circle = Assert.IsType<CentralCircle>(control.CurrentHoveredElement);
+        Desktop.MoveMouse(At(90, 60));
+        Assert.True(circle.IsHover);
+        var left = new List<IElement?>();
+        control.OnUIElementLeave += (s, e) => left.Add(e.Destination.segment);
+        Desktop.MoveMouse(new PointF(Cx + 115, Cy));
+        Assert.Null(control.CurrentHoveredElement);
+        Assert.Equal(new IElement?[] { null }, left);
+        Assert.False(circle.IsHover);
     }
 
     [Theory]

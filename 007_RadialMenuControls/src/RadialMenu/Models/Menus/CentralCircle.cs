@@ -124,7 +124,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
             }
             else
             {
-                IsHover = false;
+                IsHover = isMouseInSegment;
                 return isMouseInSegment;
             }
         }

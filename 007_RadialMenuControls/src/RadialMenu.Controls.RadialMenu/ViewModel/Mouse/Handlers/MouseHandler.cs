@@ -100,6 +100,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel.Mouse.Handlers
             }
             else
             {
+                _HoveredPositionnedItem = null;
                 if (_PreviousHoveredPositionnedItem != null)
                 {
                     RaiseUIElementLeave(_PreviousHoveredPositionnedItem, CreateUIElementEventArgs(e));
