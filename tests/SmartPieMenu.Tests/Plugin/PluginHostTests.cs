@@ -201,6 +201,21 @@ public sealed class PluginHostTests : IDisposable
     }
 
     [Fact]
+    public async Task ALicenceChangeSeenByTheLaunchTriggerReloadsTheMenuAlreadyCreated()
+    {
+        Start();
+        OpenAtCursor();
+        Command.Run("SmartPieMenu");
+        await StartTrial(demoFilesAtLastKnownPosition: false);
+        Click(Cursor, MouseButtons.Middle);
+        Assert.Null(Menu); // the trial's settings name no trigger
+
+        OpenAtCursor();
+        Assert.True(Painted(Cursor));
+        Assert.False(Painted(At(30, 115)));
+    }
+
+    [Fact]
     public void EachDocumentHasItsOwnMenuAndShutdownClosesThem()
     {
         Start();

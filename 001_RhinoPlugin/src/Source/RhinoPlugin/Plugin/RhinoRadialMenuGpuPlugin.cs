@@ -170,6 +170,12 @@ namespace RhinoPlugin.Plugin
 
             if (!reloadCreatedForms)
             {
+                // The created forms reload when they are next shown
+                foreach (RadialMenuFormController controller in _formControllers.Values)
+                {
+                    controller.MarkStorageDirty();
+                }
+
                 return;
             }
 
