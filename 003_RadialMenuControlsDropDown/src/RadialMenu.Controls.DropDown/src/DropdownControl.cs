@@ -40,6 +40,7 @@ namespace RadialMenu.Controls.DropDown
             get => _viewModel.Theme;
             set 
             {
+                _viewModel.Theme = value;
                 _toggleControl?.SetTheme(value);
             }
         }
