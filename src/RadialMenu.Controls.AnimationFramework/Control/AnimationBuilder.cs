@@ -63,7 +63,7 @@ public class AnimationBuilder : IAnimationBuilder
     return this;
   }
   
-  public IAnimationBuilder Curve(global::RadialMenu.Controls.AnimationFramework.Curves.AnimationCurve curve)
+  public IAnimationBuilder Curve(AnimationCurve curve)
   {
     this._CurveName = curve.ToString();
     this._Curve = null;

@@ -32,8 +32,7 @@ public class AnimationGroupBuilder : IAnimationGroupBuilder
     
     foreach (var builder in this._AnimationBuilders)
     {
-      var instance = builder.Build();
-      group.AddAnimation(instance);
+      group.AddAnimation(builder.Build());
     }
 
     return group;
@@ -45,8 +44,7 @@ public class AnimationGroupBuilder : IAnimationGroupBuilder
 
     foreach (var builder in this._AnimationBuilders)
     {
-      var instance = builder.Build();
-      group.AddAnimation(instance);
+      group.AddAnimation(builder.Build());
     }
 
     return group;
