@@ -64,7 +64,7 @@ namespace RadialMenu.Application.View
             Content = _menuControl;
         }
 
-        public void ToggelVisible()
+        public void ToggleVisible()
         {
             Visible = !Visible;
         }

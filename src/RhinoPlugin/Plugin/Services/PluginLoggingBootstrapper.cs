@@ -22,7 +22,7 @@ namespace RhinoPlugin.Plugin.Services
             foreach (string envVarName in LoggersManager.LoggerTypeMap.Values)
             {
                 string? value = Environment.GetEnvironmentVariable(envVarName);
-                if (value is string v && v == "1")
+                if (value == "1")
                 {
                     LoggerType loggerType = LoggersManager.LoggerTypeMap
                         .Where(pair => pair.Value == envVarName)

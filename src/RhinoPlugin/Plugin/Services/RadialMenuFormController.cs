@@ -63,7 +63,7 @@ namespace RhinoPlugin.Plugin.Services
                 RememberCurrentFormLocation(form);
             }
 
-            form.ToggelVisible();
+            form.ToggleVisible();
         }
 
         public void NotifySelectionChanged(RhinoSelectedObjects selectedObjects)
