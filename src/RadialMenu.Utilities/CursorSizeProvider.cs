@@ -10,7 +10,7 @@ public static class CursorSizeProvider
     {
         // Implementation for macOS to get cursor size
         var nscursor = NSCursor.CurrentSystemCursor ?? NSCursor.ArrowCursor;
-        var rect = nscursor.Image.Size;
-        return new Size((int)rect.Width, (int)rect.Height);
+        var imageSize = nscursor.Image.Size;
+        return new Size((int)imageSize.Width, (int)imageSize.Height);
     }
 }

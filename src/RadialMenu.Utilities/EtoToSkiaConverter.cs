@@ -78,11 +78,6 @@ public static class EtoToSkiaConverter
                     var resizedBitmap = skBitmap.Resize(resizeInfo, SKFilterQuality.High);
                     skBitmap.Dispose();
 
-                    if (resizedBitmap == null)
-                    {
-                        return null;
-                    }
-
                     return resizedBitmap;
                 }
             }
@@ -138,11 +133,6 @@ public static class EtoToSkiaConverter
 
                     var resizedBitmap = skBitmap.Resize(resizeInfo, SKFilterQuality.High);
                     skBitmap.Dispose();
-
-                    if (resizedBitmap == null)
-                    {
-                        return null;
-                    }
 
                     return resizedBitmap;
                 }

@@ -49,7 +49,7 @@ public static class IconResize
         }
     }
     
-    private static Bitmap _ResizeFrame(IconFrame frame, Eto.Drawing.Size targetSize, float screenScale)
+    private static Bitmap _ResizeFrame(IconFrame frame, Size targetSize, float screenScale)
     {
         var originalBitmap = frame.Bitmap;
         var frameScale = frame.Scale > 0.0f ? frame.Scale : 1.0f;

@@ -13,8 +13,8 @@ public static class SkiaImageFromAssemblyName
     /// <returns>The loaded SKImage.</returns>
     public static SKImage LoadImageFromResource(string resourceName)
     {
-        var currentAssembly = Assembly.GetCallingAssembly();
-        using Stream? stream = currentAssembly.GetManifestResourceStream(resourceName);
+        var callingAssembly = Assembly.GetCallingAssembly();
+        using Stream? stream = callingAssembly.GetManifestResourceStream(resourceName);
         if (stream == null)
         {
             throw new FileNotFoundException($"Resource '{resourceName}' not found.");

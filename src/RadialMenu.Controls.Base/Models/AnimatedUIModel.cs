@@ -71,7 +71,7 @@ namespace RadialMenu.Controls.Base.Models
             int g = System.Math.Clamp((int)(baseG + (hoverG - baseG) * hoverIntensity), 0, 255);
             int b = System.Math.Clamp((int)(baseB + (hoverB - baseB) * hoverIntensity), 0, 255);
 
-            var fillColor = Color.FromArgb(r, g, b, (byte)System.Math.Clamp((int)computedOpacity, 0, 255));
+            var fillColor = Color.FromArgb(r, g, b, System.Math.Clamp((int)computedOpacity, 0, 255));
 
             // Update fill color
             SetProperty(AnimationProperties.FillColor, fillColor);

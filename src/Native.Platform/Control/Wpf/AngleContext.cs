@@ -378,7 +378,7 @@ namespace Native.Platform.Control.Wpf
     }
 
     /// <summary>
-    /// WinEGL extension functions for ANGLE (libEGL.dll).
+    /// EGL functions, with the ANGLE extensions, from ANGLE's libEGL.dll.
     /// </summary>
     internal static class EGL
     {

@@ -5,6 +5,6 @@ namespace RadialMenu.Controls.Base.Rendering.PathBuilders
     /// </summary>
     public interface IHitTestable
     {
-        bool ContainsPoint(float X, float Y);
+        bool ContainsPoint(float x, float y);
     }
 }

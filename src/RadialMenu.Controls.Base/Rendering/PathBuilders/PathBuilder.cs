@@ -46,7 +46,7 @@ namespace RadialMenu.Controls.Base.Rendering.PathBuilders
             return CachedPath;
         }
 
-        public virtual bool ContainsPoint(float X, float Y)
+        public virtual bool ContainsPoint(float x, float y)
         {
             SKPath? path = BuildPath();
 
@@ -55,10 +55,10 @@ namespace RadialMenu.Controls.Base.Rendering.PathBuilders
                 throw new Exception("Path is null");
             }
             
-            int x = (int)((X + Context!.Center.X + Context.CenterOffset.X) * ScaleService!.CurrentScale);
-            int y = (int)((Y + Context.Center.Y + Context.CenterOffset.Y) * ScaleService.CurrentScale);
+            int pixelX = (int)((x + Context!.Center.X + Context.CenterOffset.X) * ScaleService!.CurrentScale);
+            int pixelY = (int)((y + Context.Center.Y + Context.CenterOffset.Y) * ScaleService.CurrentScale);
             
-            return path.Contains(x, y);
+            return path.Contains(pixelX, pixelY);
         }
         
         protected abstract object ComputeCacheKey();

@@ -19,22 +19,19 @@ namespace RadialMenu.Controls.Base.Rendering.PathBuilders
         
         public IHitTestable GetHitTestable(TElement? element, IDrawContext? context = null, IScreenScaleService? scaleService = null) 
         {
-            var pathBuilder = _GetPathBuilder(element, PathUsage.HitTest, context, scaleService);
-            return pathBuilder;
+            return _GetPathBuilder(element, PathUsage.HitTest, context, scaleService);
         }
 
         public IPathBuilder GetPathBuilder(TElement? element, PathUsage usage, IDrawContext? context = null, IScreenScaleService? scaleService = null) 
         {
-            var pathBuilder = _GetPathBuilder(element, usage, context, scaleService);
-            
-            return pathBuilder;
+            return _GetPathBuilder(element, usage, context, scaleService);
         }
 
         protected IPathBuilder _GetPathBuilder(TElement? element, PathUsage usage, IDrawContext? context, IScreenScaleService? scaleService)
         {
             if (element == null)
             {
-                throw new Exception($"Element can not be null for PathBuilder");
+                throw new Exception("Element can not be null for PathBuilder");
             }
             
             ConditionalWeakTable<TElement, IPathBuilder>? builders;

@@ -139,9 +139,7 @@ namespace RadialMenu.Controls.Base.Rendering.Renderers
             // Get and set path builder
             var pathBuilder = PathBuilderService?.GetPathBuilder(element, PathUsage.Shape);
             
-            pathBuilder ??= (null as IPathBuilder);
-            IPathBuilder pBuilder = pathBuilder;
-            elementDrawer.SetPathBuilder(pBuilder);
+            elementDrawer.SetPathBuilder(pathBuilder);
             
             elementDrawer.InitializeContext(context);
 
