@@ -36,9 +36,9 @@ public class RadialMenuControl : CompositeSkiaCtrl<RadialMenuViewModel, IUIEleme
 		EnableShadowLayer = false;
 	}
 
-	public void UpdateCenterOffset(PointF center)
+	public void UpdateCenterOffset(PointF offset)
 	{
-		_ViewModel.UpdateCenterOffset(center);
+		_ViewModel.UpdateCenterOffset(offset);
 		Invalidate();
 	}
 
@@ -208,28 +208,28 @@ public class RadialMenuControl : CompositeSkiaCtrl<RadialMenuViewModel, IUIEleme
 		_ViewModel.OnMouseUp(s, e);
 	}
 
-	private void MouseMove(object? s, GlobalMouseEventArgs e)
+	private void PerformGlobalMouseMove(object? s, GlobalMouseEventArgs e)
 	{
 		if (EnableGlobalMouseTracking)
 		{
 			LoggersManager.GetLogger(LoggerType.Window).Debug("Global mouse tracker event 'mouse move'");
-			_ViewModel.OnMouseMove(s, (MouseEventArgs)e);
+			_ViewModel.OnMouseMove(s, e);
 		}
 	}
 
-	private void MouseEnter(object? s, GlobalMouseEventArgs e)
+	private void PerformGlobalMouseEnter(object? s, GlobalMouseEventArgs e)
 	{
 		if (EnableGlobalMouseTracking)
 		{
-			_ViewModel.OnMouseEnter(s, (MouseEventArgs)e);
+			_ViewModel.OnMouseEnter(s, e);
 		}
 	}
 
-	private void MouseLeave(object? s, GlobalMouseEventArgs e)
+	private void PerformGlobalMouseLeave(object? s, GlobalMouseEventArgs e)
 	{
 		if (EnableGlobalMouseTracking)
 		{
-			_ViewModel.OnMouseLeave(s, (MouseEventArgs)e);
+			_ViewModel.OnMouseLeave(s, e);
 		}
 	}
 

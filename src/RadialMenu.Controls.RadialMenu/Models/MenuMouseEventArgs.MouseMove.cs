@@ -23,12 +23,12 @@ public partial class MenuMouseEventArgs: EventArgs
     /// <summary>
     /// Source where mouse was before the event.
     /// </summary>
-    public (IContainer @interface, IElement segment) Source { get; }
+    public (IContainer container, IElement segment) Source { get; }
 
     /// <summary>
     /// Destination where mouse is now.
     /// </summary>
-    public (IContainer @interface, IElement segment) Destination { get; }
+    public (IContainer container, IElement segment) Destination { get; }
 
     #endregion
 
@@ -41,8 +41,8 @@ public partial class MenuMouseEventArgs: EventArgs
     /// <param name="destination">Destination where mouse is now.</param>
     /// <param name="ev">Original mouse event.</param>
     public MenuMouseEventArgs(
-            (IContainer @interface, IElement segment) source,
-            (IContainer @interface, IElement segment) destination,
+            (IContainer container, IElement segment) source,
+            (IContainer container, IElement segment) destination,
             MouseEventArgs ev)
     {
         OriginalMouseEvent = ev;

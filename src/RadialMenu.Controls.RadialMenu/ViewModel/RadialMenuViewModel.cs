@@ -135,7 +135,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
         }
         private void _OnMenuItemLeave(object sender, MenuMouseEventArgs e)
         {
-            if (e.Source.segment.Child != null && e.Source.segment.Child.IsOpen && e.Destination.@interface != e.Source.segment.Child)
+            if (e.Source.segment.Child != null && e.Source.segment.Child.IsOpen && e.Destination.container != e.Source.segment.Child)
             {
                 e.Source.segment.Child.Close();
             }
@@ -157,7 +157,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
             }
 
             Submenu currentSubMenu = (Submenu)sender;
-            IContainer dest = e.Destination.@interface;
+            IContainer dest = e.Destination.container;
 
             Submenu destSubmenu = null;
 
@@ -213,8 +213,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
 
         private RadialMenuRenderData _BuildRenderData()
         {
-            RadialMenuRenderData renderData = new(_MenuContents, UIPositionnedElements.ToList(), _RadialMenuSettings?.Shadow);
-            return renderData;
+            return new(_MenuContents, UIPositionnedElements.ToList(), _RadialMenuSettings?.Shadow);
         }
 
         public RadialMenuViewModel() : base(new SkiaPathBuilderFactory())
@@ -225,8 +224,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
 
             MouseEventsHandler = new MouseHandler(this);
 
-            RadialMenuRenderData data = _BuildRenderData();
-            _MouseHandlerContext = new MouseHandlerContext(data);
+            _MouseHandlerContext = new MouseHandlerContext(_BuildRenderData());
 
             _InitMenuEvents();
         }
@@ -251,14 +249,13 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
             _ApplyRadialSettingsToMenuHierarchy();
             if (_MenuContents.ContainsKey(0)) _MenuContents.Root.Open();
 
-            RadialMenuRenderData data = _BuildRenderData();
-            _MouseHandlerContext = new MouseHandlerContext(data, _MouseHandlerContext.ControlLocalCoordinates, _MouseHandlerContext.CaptureModeEnabled);
+            _MouseHandlerContext = new MouseHandlerContext(_BuildRenderData(), _MouseHandlerContext.ControlLocalCoordinates, _MouseHandlerContext.CaptureModeEnabled);
         }
 
-        public override bool Animate(float elpasedTime)
+        public override bool Animate(float elapsedTime)
         {
             RenderData = _BuildRenderData();
-            return _Renderer.Animate(elpasedTime, RenderData);
+            return _Renderer.Animate(elapsedTime, RenderData);
         }
 
         public override bool Render(SKCanvas canvas)

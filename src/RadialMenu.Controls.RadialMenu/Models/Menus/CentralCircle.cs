@@ -26,7 +26,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
             // Not applicable, as CentralCircle does not manage submenus
         }
 
-        public bool CanAcceptDrop(DragObject el)
+        public bool CanAcceptDrop(DragObject source)
         {
             return false; // CentralCircle cannot accept any drop
         }
@@ -112,9 +112,8 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
         public bool HandleMousePosition(Eto.Drawing.PointF localMousePos, IPathBuilderCacheService<IUIElement> hitTestProvider)
         {
             // Check if point is within this segment
-            var pathBuilder = hitTestProvider.GetHitTestable(this, null, null);
-            var hitTestable = pathBuilder;
-            bool isMouseInSegment = hitTestable != null && hitTestable?.ContainsPoint(localMousePos.X, localMousePos.Y) == true;
+            var hitTestable = hitTestProvider.GetHitTestable(this, null, null);
+            bool isMouseInSegment = hitTestable != null && hitTestable.ContainsPoint(localMousePos.X, localMousePos.Y);
 
             // If state changed, update hover state directly
             if (isMouseInSegment && !IsHover)
@@ -137,7 +136,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
         #endregion
         #region IMemento
 
-        public void RestoreStateFrom(IElement el)
+        public void RestoreStateFrom(IElement fromElement)
         {
         }
         #endregion

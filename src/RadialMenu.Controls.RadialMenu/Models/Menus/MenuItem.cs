@@ -191,7 +191,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
         {
             // Update animated properties from configuration
             float hoverIntensity = this.GetProperty<float>(AnimationProperties.HoverIntensity);
-            float parentOpacity = (Container as IAnimatedElement)?.GetProperty<float>("Alpha") ?? 1.0F;
+            float parentOpacity = (Container as IAnimatedElement)?.GetProperty<float>(Submenu.SubmenuProperties.Alpha) ?? 1.0F;
             
             // Calculate final alpha from hover intensity and parent opacity for smooth rendering
             // This allows hover animations to work even when parent has reduced opacity
@@ -224,7 +224,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
 
             Eto.Drawing.Color currentColor = Eto.Drawing.Color.FromArgb(
                 currentR, currentG, currentB,
-                (int)(Math.Max(0, Math.Min(255, (int)(finalAlpha * 255f)))));
+                Math.Max(0, Math.Min(255, (int)(finalAlpha * 255f))));
             
             this.SetProperty(AnimationProperties.FillColor, currentColor);
         }
@@ -317,17 +317,17 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                 submenuContainer.Parent = this;
             }
         }
-        protected void AttachMenuEvents(IContainer o, IContainer n)
+        protected void AttachMenuEvents(IContainer oldChild, IContainer newChild)
         {
-            if (o != null)
+            if (oldChild != null)
             {
-                o.OnMenuClose -= OnMenuClose;
-                o.OnMenuOpen -= OnMenuOpen;
+                oldChild.OnMenuClose -= OnMenuClose;
+                oldChild.OnMenuOpen -= OnMenuOpen;
             }
-            if (n != null)
+            if (newChild != null)
             {
-                n.OnMenuClose += OnMenuClose;
-                n.OnMenuOpen += OnMenuOpen;
+                newChild.OnMenuClose += OnMenuClose;
+                newChild.OnMenuOpen += OnMenuOpen;
             }
         }
         protected void OnMenuClose(object sender, EventArgs e)
@@ -381,11 +381,10 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                 StartAngle = this.Geometry.StartAngle,
                 EndAngle = this.Geometry.EndAngle
             };
-            var original = this as MenuItem;
-            if (original != null && original.Contents != null)
+            if (Contents != null)
             {
                 clone.Contents = new MenuItemContents();
-                clone.Contents.SetContents(original.Contents);
+                clone.Contents.SetContents(Contents);
             }
             _RestoreAnimatedProperties(this, clone);
             clone.IsHover = this.IsHover;

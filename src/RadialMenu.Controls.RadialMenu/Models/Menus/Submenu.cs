@@ -44,7 +44,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
         /// used to mark elements as "clones" created during some drags operations
         /// </summary>
         /// <remarks>
-        /// most operation on elements with this falg skalse because tyey are temporary elements to facilitate dragging actions
+        /// most operations on elements with this flag are skipped because they are temporary elements to facilitate dragging actions
         /// </remarks>
         public bool IsTemporary { get; set; } = false;
 
@@ -53,7 +53,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
         ///  it is not a flag that say that this element is clonable by its own...
         /// </summary>
         /// <remarks>
-        /// most operation on elements with this falg skalse because tyey are temporary elements to facilitate dragging actions
+        /// most operations on elements with this flag are skipped because they are temporary elements to facilitate dragging actions
         /// </remarks>
         public bool IsCloned { get; set; } = false;
 
@@ -146,7 +146,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
             if (!IsVisible && deltaTime != -1f) return false;
 
             // animate the submenu itself (only if delta time not -1f)
-            var submenuHasUpdate = deltaTime != -1f ? ComponentAnimationController.Update(deltaTime): false;
+            var submenuHasUpdate = deltaTime != -1f && ComponentAnimationController.Update(deltaTime);
 
             if (submenuHasUpdate || deltaTime == -1f)
             {
@@ -158,7 +158,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
             foreach (var child in Items)
             {
                 var hasUpdate = child.Animate(deltaTime);
-                childMenuHasUpdate = childMenuHasUpdate ? childMenuHasUpdate : hasUpdate;
+                childMenuHasUpdate = childMenuHasUpdate || hasUpdate;
             }
 
             return submenuHasUpdate || childMenuHasUpdate || deltaTime == -1f; // if the animation is in running state, give an update ! 
@@ -312,7 +312,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                 (builder =>
                 {
                     // alpha animation
-                    builder.Animate("Alpha")
+                    builder.Animate(SubmenuProperties.Alpha)
                                 .To(0f) // Target value
                                 .Duration(totalDuration) // Total animation time in ms
                                 .Curve(AnimationCurve.EaseInOut); // Easing curve
@@ -358,9 +358,9 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
                 // Technically, the animation controler already provide the possibility to skip the transition.
                 // But if will warp forward the animation in OpenAnimation.
 
-                this.SetProperty("Alpha", 1.0f);
-                this.SetProperty("Position", 0.0f);
-                this.SetProperty("Scale", 1.0f);
+                this.SetProperty(SubmenuProperties.Alpha, 1.0f);
+                this.SetProperty(SubmenuProperties.Position, 0.0f);
+                this.SetProperty(SubmenuProperties.Scale, 1.0f);
 
                 foreach (var submenu in this.Items)
                 {
@@ -425,8 +425,8 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
 
             OnMenuOpen?.Invoke(this, new EventArgs());
 
-            float alpha = this.GetProperty<float>("Alpha");
-            float position = this.GetProperty<float>("Position");
+            float alpha = this.GetProperty<float>(SubmenuProperties.Alpha);
+            float position = this.GetProperty<float>(SubmenuProperties.Position);
             Logger logger2 = LoggersManager.GetLogger(LoggerType.Animation);
             logger2.Debug($"Open submenu animation completed ID={this.ID}, Alpha={alpha}, position={position}");
         }
@@ -547,9 +547,9 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
         public void UpdateAnimationSnapshot()
         {
 
-            float alpha = this.GetProperty<float>("Alpha");
-            float position = this.GetProperty<float>("Position");
-            float scale = this.GetProperty<float>("Scale");
+            float alpha = this.GetProperty<float>(SubmenuProperties.Alpha);
+            float position = this.GetProperty<float>(SubmenuProperties.Position);
+            float scale = this.GetProperty<float>(SubmenuProperties.Scale);
 
             Logger logger = LoggersManager.GetLogger(LoggerType.UIInteractions);
 
@@ -579,7 +579,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus
             {
                 animations.Add(builder =>
                 {
-                    builder.Animate("Alpha")
+                    builder.Animate(SubmenuProperties.Alpha)
                            .From(0f)
                            .To(1f)
                            .Duration(totalDuration)

@@ -32,10 +32,10 @@ public class SegmentSkiaDrawer : RadialMenuBaseDrawer<MenuItem>
 
     private void _FillSegment(SKPath path)
     {
-        var alpha = Element.GetProperty<float>("Alpha");
+        var alpha = Element.GetProperty<float>(MenuItem.AnimationProperties.Alpha);
 
         byte byteLevel = (byte) (alpha * 255);
-        var baseColor = Element.GetProperty<Color>("FillColor").ToSKColor();
+        var baseColor = Element.GetProperty<Color>(MenuItem.AnimationProperties.FillColor).ToSKColor();
         SKColor color = baseColor.WithAlpha(byteLevel);
 
         using var paint = new SKPaint
@@ -83,7 +83,7 @@ public class SegmentSkiaDrawer : RadialMenuBaseDrawer<MenuItem>
             return;
         }
 
-        var alpha = Element.GetProperty<float>("TextAlpha");
+        var alpha = Element.GetProperty<float>(MenuItem.AnimationProperties.TextAlpha);
 
         // Calculate the position of the indicator along the segment's angle
         var levelOuterRadius = _ScreenScaleService.ScaleValue((float)Element.Config.Shape.GetLevelOuterRadius(Element.Level));
@@ -93,7 +93,7 @@ public class SegmentSkiaDrawer : RadialMenuBaseDrawer<MenuItem>
 
         // Adjust indicatorPosition to ensure the triangle is completely inside the radius
         var indicatorInnerRadius = levelOuterRadius - _ScreenScaleService.ScaleValue(indicatorSize);
-        var indicatorOuterRadius = (float)levelOuterRadius;
+        var indicatorOuterRadius = levelOuterRadius;
 
         // Calculate the points for the triangle using trigonometry
         var cosAngle = (float)Math.Cos(angle);
@@ -110,8 +110,7 @@ public class SegmentSkiaDrawer : RadialMenuBaseDrawer<MenuItem>
         );
 
         // Calculate the perpendicular points for the base of the triangle
-        var triangleSize = indicatorSize;
-        var indicatorSizeScaled = _ScreenScaleService.ScaleValue(triangleSize) / 2;
+        var indicatorSizeScaled = _ScreenScaleService.ScaleValue(indicatorSize) / 2;
 
         var perpAngle1 = angle + Math.PI / 2;
         var perpAngle2 = angle - Math.PI / 2;
@@ -174,7 +173,7 @@ public class SegmentSkiaDrawer : RadialMenuBaseDrawer<MenuItem>
 
         var icon = Element.Contents?.MenuIconSkia;
 
-        var alpha = Element.GetProperty<float>("IconAlpha");
+        var alpha = Element.GetProperty<float>(MenuItem.AnimationProperties.IconAlpha);
 
         // Calculate the position of the icon along the segment's angle
         var levelOuterRadius = _ScreenScaleService.ScaleValue((float)Element.Config.Shape.GetLevelOuterRadius(Element.Level));
@@ -201,7 +200,7 @@ public class SegmentSkiaDrawer : RadialMenuBaseDrawer<MenuItem>
 
         if (Element.Contents.MenuIconIsAchromatic && Element.Config.Theme.EnableAdaptiveIconContrast)
         {
-            var backgroundColor = Element.GetProperty<Color>("FillColor").ToSKColor();
+            var backgroundColor = Element.GetProperty<Color>(MenuItem.AnimationProperties.FillColor).ToSKColor();
             _DrawAdaptiveIconBackdrop(icon, destinationRect, opacity, backgroundColor);
         }
 
@@ -320,7 +319,7 @@ public class SegmentSkiaDrawer : RadialMenuBaseDrawer<MenuItem>
 
         var label = Element.Contents.Label;
 
-        var alpha = Element.GetProperty<float>("TextAlpha");
+        var alpha = Element.GetProperty<float>(MenuItem.AnimationProperties.TextAlpha);
 
         // Calculate the position of the label along the segment's angle
         var levelOuterRadius = _ScreenScaleService.ScaleValue((float)Element.Config.Shape.GetLevelOuterRadius(Element.Level));

@@ -11,14 +11,12 @@ public class SkiaDrawerFactory
 {
     public IDrawer GetDrawer(IUIElement element)
     {
-        IDrawer drawer = element switch
+        return element switch
         {
             Submenu _ => new SubmenuSkiaDrawer(),
             MenuItem _ => new SegmentSkiaDrawer(),
             CentralCircle _ => new CentraCircleSkiaDrawer(),
             _ => throw new ArgumentException("No drawer registered for type " + element.GetType().Name)
         };
-
-        return drawer;
     }
 }

@@ -29,7 +29,7 @@ public class SubmenuSkiaDrawer : RadialMenuBaseDrawer<Submenu>
     private void _DrawShadow(ShadowSettings shadow)
     {
         var path = GetPath();
-        var alpha = Element.GetProperty<float>("Alpha");
+        var alpha = Element.GetProperty<float>(Submenu.SubmenuProperties.Alpha);
 
         if (shadow == null)
         {

@@ -38,7 +38,7 @@ public class SubmenuPathBuilder : PathBuilder<Submenu>
         // border of the submenu by the LevelGap.
         if (this.Usage == PathUsage.DrawingPath && this.Element.Level != 0)
         {
-            this._LevelInnerRadius -= this.ScaleService.ScaleValue((float)this.Element.Config.Shape.LevelGap);
+            this._LevelInnerRadius -= this.ScaleService.ScaleValue(this.Element.Config.Shape.LevelGap);
         }
 
         return (

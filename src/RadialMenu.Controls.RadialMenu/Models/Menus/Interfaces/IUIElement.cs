@@ -28,7 +28,7 @@ namespace RadialMenu.Controls.RadialMenu.Models.Menus.Interfaces
         MenuItemGeometry Geometry { get; set; }
 
 
-        bool Animate(float delatTime);
+        bool Animate(float deltaTime);
 
 
         /// <summary>

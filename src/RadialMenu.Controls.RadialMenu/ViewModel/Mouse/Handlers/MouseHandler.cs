@@ -76,7 +76,7 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel.Mouse.Handlers
                     {
                         if (_PreviousHoveredPositionnedItem == _HoveredPositionnedItem)
                         {
-                            // Issue 6 fix: Do not Leave then Enter document area on each menu item event
+                            // Do not Leave then Enter document area on each menu item event
                             // Raise MouseMove event
                             RaiseUIElementMove(_HoveredPositionnedItem, CreateUIElementEventArgs(e));
                         }
@@ -230,29 +230,29 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel.Mouse.Handlers
             #region Check Whether user clicked on a UI element
 
             IPositionnedElement element = null;
-            foreach (var menuItem in context.RenderData.UIElements.OfType<IPositionnedElement>())
+            foreach (var positionnedElement in context.RenderData.UIElements.OfType<IPositionnedElement>())
             {
-                if (menuItem.HandleMousePosition(context.ControlLocalCoordinates, HitTestProvider))
+                if (positionnedElement.HandleMousePosition(context.ControlLocalCoordinates, HitTestProvider))
                 {
-                    element = menuItem;
+                    element = positionnedElement;
                     break;
                 }
             }
 
             #endregion
 
-            #region Check whether user has clicked on a Container (issue #1)
+            #region Check whether user has clicked on a Container
 
             Submenu submenu = null;
             foreach (var groupKvp in context.RenderData.Menu)
             {
                 bool matched = false;
-                foreach (var subMenu in groupKvp.Value.Where(m => m.IsOpen))
+                foreach (var openSubmenu in groupKvp.Value.Where(m => m.IsOpen))
                 {
-                    matched = subMenu.HandleMousePosition(context.ControlLocalCoordinates, HitTestProvider) ? matched ? matched : true : false;
+                    matched = openSubmenu.HandleMousePosition(context.ControlLocalCoordinates, HitTestProvider);
                     if (matched)
                     {
-                        submenu = subMenu;
+                        submenu = openSubmenu;
                         matched = false;
                     }
                 }
@@ -288,17 +288,17 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel.Mouse.Handlers
 
         protected void RaiseMenuItemEnter(object sender, MenuMouseEventArgs args)
         {
-            LoggersManager.GetLogger(LoggerType.UserInterface).Debug($"Raise menu item enter event, Item={args.Destination.Item2?.ID}, X={args.OriginalMouseEvent.Location.X},Y={args.OriginalMouseEvent.Location.Y}");
+            LoggersManager.GetLogger(LoggerType.UserInterface).Debug($"Raise menu item enter event, Item={args.Destination.segment?.ID}, X={args.OriginalMouseEvent.Location.X},Y={args.OriginalMouseEvent.Location.Y}");
             OnMenuItemEnter?.Invoke(sender, args);
         }
         protected void RaiseMenuItemLeave(object sender, MenuMouseEventArgs args)
         {
-            LoggersManager.GetLogger(LoggerType.UserInterface).Debug($"Raise menu item leave event, Item={args.Destination.Item2?.ID}, X={args.OriginalMouseEvent.Location.X},Y={args.OriginalMouseEvent.Location.Y}");
+            LoggersManager.GetLogger(LoggerType.UserInterface).Debug($"Raise menu item leave event, Item={args.Destination.segment?.ID}, X={args.OriginalMouseEvent.Location.X},Y={args.OriginalMouseEvent.Location.Y}");
             OnMenuItemLeave?.Invoke(sender, args);
         }
         protected void RaiseMenuItemMove(object sender, MenuMouseEventArgs args)
         {
-            LoggersManager.GetLogger(LoggerType.UserInterface).Debug($"Raise menu item move event, Item={args.Destination.Item2?.ID}, X={args.OriginalMouseEvent.Location.X},Y={args.OriginalMouseEvent.Location.Y}");
+            LoggersManager.GetLogger(LoggerType.UserInterface).Debug($"Raise menu item move event, Item={args.Destination.segment?.ID}, X={args.OriginalMouseEvent.Location.X},Y={args.OriginalMouseEvent.Location.Y}");
             OnMenuItemMove?.Invoke(sender, args);
         }
         protected void RaiseLeaveAllMenus(object sender, MenuMouseEventArgs args) => OnLeaveAllSubMenus?.Invoke(sender, args);
