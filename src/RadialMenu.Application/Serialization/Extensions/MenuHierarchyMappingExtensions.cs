@@ -19,8 +19,7 @@ public static class MenuHierarchyMappingExtensions
     {
         try
         {
-            var contents = menuHierarchy;
-            if (contents is null)
+            if (menuHierarchy is null)
             {
                 LoggersManager.GetLogger(LoggerType.Application).Warn("No menu data found for config");
                 return new SerializableMenuData
@@ -30,19 +29,17 @@ public static class MenuHierarchyMappingExtensions
                     Submenus = new List<SerializableSubmenu>()
                 };
             }
-            var serializableData = new SerializableMenuData
+            return new SerializableMenuData
             {
                 Version = "1.0",
                 LastModified = DateTime.UtcNow,
-                Submenus = contents.ToList()
+                Submenus = menuHierarchy.ToList()
                     .SelectMany(level => level.Value)
                     .Where(submenu => submenu is not null)
                     .Select(submenu => submenu!.ToSerializable(iconsDirectory))
                     .Where(s => s is not null)
                     .ToList()!
             };
-
-            return serializableData;
         }
         catch (Exception ex)
         {

@@ -3,7 +3,6 @@ using System;
 using NLog;
 
 using RadialMenu.Controls.RadialMenu.Models.Menus;
-using RadialMenu.Controls.RadialMenu.Models.Menus.Interfaces;
 using RadialMenu.Controls.RadialMenu.Models.Settings;
 
 using RadialMenu.Utilities.Loggers;
@@ -18,16 +17,15 @@ namespace RadialMenu.Application.Serialization.Extensions
         {
             try
             {
-                var serializable = new Models.SerializableMenuItem
+                return new Models.SerializableMenuItem
                 {
                     Id = segment.ID,
                     Content = segment.Contents?.ToSerializable(segment.ID, iconsDirectory) ??
                              new Models.SerializableMenuItemContent(),
                     Geometry = segment.Geometry?.ToSerializable() ??
                               new Models.SerializableMenuItemGeometry(),
-                    ChildSubmenuId = ((IUIElement)segment.Child)?.ID,
+                    ChildSubmenuId = segment.Child?.ID,
                 };
-                return serializable;
             }
             catch (Exception ex)
             {
@@ -45,11 +43,9 @@ namespace RadialMenu.Application.Serialization.Extensions
             var outputMenuItem = new MenuItem(
                 serializedMenuItem.Id, appSettings);
 
-            MenuItemGeometry outputMenuItemGeometry = serializedMenuItem.Geometry!.ToMenuItemGeometry();
-            outputMenuItem.Geometry = outputMenuItemGeometry;
+            outputMenuItem.Geometry = serializedMenuItem.Geometry!.ToMenuItemGeometry();
 
-            MenuItemContents outputMenuItemContent = serializedMenuItem.Content!.ToMenuItemContents(iconLoader);
-            outputMenuItem.Contents.SetContents(outputMenuItemContent);
+            outputMenuItem.Contents.SetContents(serializedMenuItem.Content!.ToMenuItemContents(iconLoader));
 
             return outputMenuItem;
         }

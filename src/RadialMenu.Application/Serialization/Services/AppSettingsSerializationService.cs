@@ -256,7 +256,7 @@ namespace RadialMenu.Application.Serialization.Services
         private readonly string _resourcePrefix;
         private readonly string _virtualRootPath;
         private readonly System.Reflection.Assembly _assembly;
-        private readonly System.Collections.Generic.Dictionary<string, string> _resourceByRelativePath;
+        private readonly Dictionary<string, string> _resourceByRelativePath;
 
         public DemoEmbeddedResourceStore(string rootStoragePath, string rootFolderName, string resourcePrefix)
         {
@@ -494,7 +494,7 @@ namespace RadialMenu.Application.Serialization.Services
             return _innerStore.FileExists(filePath);
         }
 
-        public System.IO.Stream OpenRead(string filePath)
+        public Stream OpenRead(string filePath)
         {
             return _innerStore.OpenRead(filePath);
         }

@@ -23,13 +23,13 @@ namespace RadialMenu.Application.Serialization.Services
 		private readonly MenuHierarchySerializer _serializer;
 
 		public MenuDataSerializationService(
-			string baseMenuDataDirectory,
+			string rootDirectory,
 			IStorageBackend storageBackend = null,
 			IIconStorageBackend iconStorageBackend = null)
 		{
-			_baseMenuDataDirectory = baseMenuDataDirectory ??
-				throw new ArgumentNullException(nameof(baseMenuDataDirectory));
-			_baseMenuDataDirectory = Path.Combine(baseMenuDataDirectory, DefaultConfigsFolder);
+			_baseMenuDataDirectory = rootDirectory ??
+				throw new ArgumentNullException(nameof(rootDirectory));
+			_baseMenuDataDirectory = Path.Combine(rootDirectory, DefaultConfigsFolder);
 			_storageBackend = storageBackend ?? new FileSystemStorageBackend();
 			_iconStorageBackend = iconStorageBackend ?? new FileSystemIconStorageBackend();
 
@@ -185,7 +185,7 @@ namespace RadialMenu.Application.Serialization.Services
 			{
 				LoggersManager.GetLogger(LoggerType.Main)
 					.Debug("Base menu data directory doesn't exist, returning default only");
-				return new[] { "Default" };
+				return new[] { SmartConfigRulesEngine.DefaultConfigName };
 			}
 
 			try
@@ -199,13 +199,13 @@ namespace RadialMenu.Application.Serialization.Services
 				LoggersManager.GetLogger(LoggerType.Main)
 					.Debug($"Found {configDirectories.Length} config(s): {string.Join(", ", configDirectories)}");
 
-				return configDirectories.Length > 0 ? configDirectories : new[] { "Default" };
+				return configDirectories.Length > 0 ? configDirectories : new[] { SmartConfigRulesEngine.DefaultConfigName };
 			}
 			catch (Exception ex)
 			{
 				LoggersManager.GetLogger(LoggerType.Main)
 					.Error($"Failed to get available configs: {ex.Message}");
-				return new[] { "Default" };
+				return new[] { SmartConfigRulesEngine.DefaultConfigName };
 			}
 		}
 
@@ -234,7 +234,7 @@ namespace RadialMenu.Application.Serialization.Services
 		{
 			if (string.IsNullOrEmpty(configName))
 				throw new ArgumentNullException(nameof(configName));
-			if (configName == "Default")
+			if (configName == SmartConfigRulesEngine.DefaultConfigName)
 				throw new InvalidOperationException("Cannot delete default config directory");
 
 			var configDirectory = GetConfigDirectory(configName);

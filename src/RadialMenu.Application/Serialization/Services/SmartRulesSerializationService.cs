@@ -21,13 +21,13 @@ namespace RadialMenu.Application.Serialization.Services
 		private readonly SmartRulesSerializer _serializer;
 
 		public SmartRulesSerializationService(
-			string rulesDirectory,
+			string rootDirectory,
 			string fileName = DefaultFileName,
 			IStorageBackend storageBackend = null)
 		{
-			_rulesDirectory = rulesDirectory ??
-				throw new ArgumentNullException(nameof(rulesDirectory));
-			_rulesDirectory = Path.Combine(rulesDirectory, DefaultRulesFolder);
+			_rulesDirectory = rootDirectory ??
+				throw new ArgumentNullException(nameof(rootDirectory));
+			_rulesDirectory = Path.Combine(rootDirectory, DefaultRulesFolder);
 			_rulesFilePath = Path.Combine(_rulesDirectory, fileName);
 			_storageBackend = storageBackend ?? new FileSystemStorageBackend();
 
