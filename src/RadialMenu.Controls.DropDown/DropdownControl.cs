@@ -134,15 +134,15 @@ namespace RadialMenu.Controls.DropDown
         // Initialize screen-dependent popup setup. Called on LoadComplete.
         private void _InitDropDownPopup()
         {
-            // Compute popup location in screen coordinates
-            var screenLocation = new PointF(0, 0);
+            // Offset of the popup from the toggle
+            var relativeOffset = new PointF(0, 0);
 
             // Create popup instance
             _popup = new DropDownPopupForm(
                 _viewModel.Items,
                 _viewModel.Theme,
                 _toggleControl, // used for positioning/hit detection
-                screenLocation,
+                relativeOffset,
                 _shadowSettings
             );
 
@@ -236,24 +236,24 @@ namespace RadialMenu.Controls.DropDown
             _UpdateToggleText();
         }
 
-        public void SelectItem(int index, bool raisevent = true)
+        public void SelectItem(int index, bool raiseEvent = true)
         {
-            _viewModel.SelectItem(index, raisevent);
-            if (!raisevent)
+            _viewModel.SelectItem(index, raiseEvent);
+            if (!raiseEvent)
                 _UpdateToggleText();
         }
 
-        public void SelectItem(string name, bool raisevent = true)
+        public void SelectItem(string name, bool raiseEvent = true)
         {
-            _viewModel.SelectItem(name, raisevent);
-            if (!raisevent)
+            _viewModel.SelectItem(name, raiseEvent);
+            if (!raiseEvent)
                 _UpdateToggleText();
         }
 
-        public void SelectKey(object key, bool raisevent = true)
+        public void SelectKey(object key, bool raiseEvent = true)
         {
-            _viewModel.SelectItemByKey(key, raisevent);
-            if (!raisevent)
+            _viewModel.SelectItemByKey(key, raiseEvent);
+            if (!raiseEvent)
                 _UpdateToggleText();
         }
 

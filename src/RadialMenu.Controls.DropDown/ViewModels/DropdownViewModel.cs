@@ -116,18 +116,18 @@ namespace RadialMenu.Controls.DropDown.ViewModels
 
             if (previousSelectedKey != null)
             {
-                SelectItemByKey(previousSelectedKey, raisevent: false);
+                SelectItemByKey(previousSelectedKey, raiseEvent: false);
                 return;
             }
 
             if (_SelectedIndex >= _Items.Count)
             {
-                SelectItem(_Items.Count > 0 ? 0 : -1, raisevent: false);
+                SelectItem(_Items.Count > 0 ? 0 : -1, raiseEvent: false);
             }
         }
 
         // Public method to select an item programmatically
-        public void SelectItem(int index, bool raisevent = true)
+        public void SelectItem(int index, bool raiseEvent = true)
         {
             // Accept 0..Count-1 or -1 to clear selection
             if (index < -1 || index >= _Items.Count) return;
@@ -140,32 +140,31 @@ namespace RadialMenu.Controls.DropDown.ViewModels
                 _Items[_SelectedIndex].IsSelected = true;
 
             // Notify that selection changed so the view can update
-            if (raisevent)
+            if (raiseEvent)
                 SelectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
         /// Selects item by display text (retains backward compatibility).
         /// </summary>
-        public void SelectItem(string text, bool raisevent = true)
+        public void SelectItem(string text, bool raiseEvent = true)
         {
             foreach (var it in _Items) it.IsSelected = false;
 
             var item = _Items.FirstOrDefault(x => x.Text == text);
             if (item != null)
             {
-                var idx = _Items.IndexOf(item);
-                SelectItem(idx, raisevent);
+                SelectItem(_Items.IndexOf(item), raiseEvent);
             }
         }
 
-        public void SelectItemByKey(object key, bool raisevent = true)
+        public void SelectItemByKey(object key, bool raiseEvent = true)
         {
             for (var i = 0; i < _Items.Count; i++)
             {
                 if (Equals(_Items[i].Key, key))
                 {
-                    SelectItem(i, raisevent);
+                    SelectItem(i, raiseEvent);
                     return;
                 }
             }
@@ -208,7 +207,7 @@ namespace RadialMenu.Controls.DropDown.ViewModels
 
             if (_SelectedIndex >= _Items.Count)
             {
-                SelectItem(_Items.Count > 0 ? 0 : -1, raisevent: false);
+                SelectItem(_Items.Count > 0 ? 0 : -1, raiseEvent: false);
             }
         }
 

@@ -109,17 +109,17 @@ public class DropdownListViewModel :
 
     public override bool OnMouseMove(object? sender, MouseEventArgs e)
     {
-        var selectedId = GetItemIndexAtPosition(e.Location);
-        var prevId = _LastHoveredIndex;
+        var hoveredIndex = GetItemIndexAtPosition(e.Location);
+        var previousHoveredIndex = _LastHoveredIndex;
         
         // Update Model State
         for (int i = 0; i < Items.Count; i++)
         {
-            Items[i].IsHovered = (i == selectedId);
+            Items[i].IsHovered = (i == hoveredIndex);
         }
-        _LastHoveredIndex = selectedId;
+        _LastHoveredIndex = hoveredIndex;
 
-        return prevId != _LastHoveredIndex;
+        return previousHoveredIndex != _LastHoveredIndex;
     }
 
     public override bool OnMouseLeave(object? sender, MouseEventArgs e)
@@ -152,8 +152,8 @@ public class DropdownListViewModel :
     
     private bool _ItemContainsPoint(IDropdownListElement item, PointF pos)
     {
-        var itemHitTester = GetHitTestable(item, _DrawContext, _ScreenScaleService);
-        if (itemHitTester is not null and IHitTestable hitTester && hitTester.ContainsPoint(pos.X, pos.Y))
+        var hitTester = GetHitTestable(item, _DrawContext, _ScreenScaleService);
+        if (hitTester is not null && hitTester.ContainsPoint(pos.X, pos.Y))
         {
             return true;
         }

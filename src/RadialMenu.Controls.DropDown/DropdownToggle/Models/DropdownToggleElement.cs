@@ -72,7 +72,7 @@ namespace RadialMenu.Controls.DropDown.DropdownToggle.Models
             float currentRotation = GetProperty<float>(ArrowAnimationProperties.ArrowRotation);
             if (Math.Abs(targetRotation - currentRotation) < 1.0f) return;
             var existingAnimation = ComponentAnimationController.GetAnimation(ArrowAnimationProperties.ArrowRotation);
-            if (existingAnimation?.State == AnimationState.Running)
+            if (existingAnimation?.State == AnimationState.Playing)
             {
                 existingAnimation.Revert();
                 return;

@@ -19,10 +19,10 @@ internal class ShadowViewModel : MonoShapeBaseViewModel<ShadowModel, ShadowRende
     }
 
     public ShadowViewModel(DropDownTheme theme)
-        : base(_fpBuilderFactory: new ShadowPathBuilderFactory())
+        : base(new ShadowPathBuilderFactory())
     {
         Model = new ShadowModel { ShadowTheme = theme };
-        _Renderer = new ShadowRenderer(_ScreenScaleService, pathBuilderFactory: this);
+        _Renderer = new ShadowRenderer(_ScreenScaleService, pathBuilderService: this);
     }
 
     public void SetShadowSettings(ShadowSettings? settings)

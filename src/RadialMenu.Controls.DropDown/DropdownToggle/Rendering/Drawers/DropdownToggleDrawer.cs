@@ -15,17 +15,17 @@ namespace RadialMenu.Controls.DropDown.DropdownToggle.Rendering.Drawers
         public override bool Draw(SKCanvas renderTarget)
         {
             base.Draw(renderTarget);
-            DropDownToggleTheme toggle = Element.DropdownTheme.Toggle;
+            DropDownToggleTheme toggleTheme = Element.DropdownTheme.Toggle;
             DropDownTheme dropdownTheme = Element.DropdownTheme;
-            Color fillEtoColor = Element.GetProperty<Color>("FillColor");
-            byte opacity = (byte)Math.Clamp((int)Element.GetProperty<float>("Opacity"), 0, 255);
+            Color fillEtoColor = Element.GetProperty<Color>(DropdownToggleElement.AnimationProperties.FillColor);
+            byte opacity = (byte)Math.Clamp((int)Element.GetProperty<float>(DropdownToggleElement.AnimationProperties.Opacity), 0, 255);
             float scaledWidth = _ScreenScaleService.ScaleValue(Element.Width);
             float scaledHeight = _ScreenScaleService.ScaleValue(Element.Height);
-            float scaledCornerRadius = _ScreenScaleService.ScaleValue((float)toggle.CornerRadius);
+            float scaledCornerRadius = _ScreenScaleService.ScaleValue(toggleTheme.CornerRadius);
             float scaledBorderWidth = _ScreenScaleService.ScaleValue(dropdownTheme.BorderWidth);
             float scaledTextSize = _ScreenScaleService.ScaleValue(dropdownTheme.TextSize);
-            float scaledPadding = _ScreenScaleService.ScaleValue(toggle.PaddingHorizontal);
-            float scaledArrowSize = _ScreenScaleService.ScaleValue(toggle.ArrowSize);
+            float scaledPadding = _ScreenScaleService.ScaleValue(toggleTheme.PaddingHorizontal);
+            float scaledArrowSize = _ScreenScaleService.ScaleValue(toggleTheme.ArrowSize);
             SKRect rect = new SKRect(0, 0, scaledWidth, scaledHeight);
             using (SKPath fillPath = new SKPath())
             {
@@ -121,7 +121,7 @@ namespace RadialMenu.Controls.DropDown.DropdownToggle.Rendering.Drawers
         private void DrawArrowIndicator(float arrowSize, SKRect rect, float scaledPadding, byte opacity)
         {
             var theme = Element.DropdownTheme;
-            var arrowCenterX = rect.Right - scaledPadding - arrowSize;
+            var arrowLeft = rect.Right - scaledPadding - arrowSize;
             var arrowCenterY = rect.Top + (rect.Height / 2);
             var rotation = Element.GetProperty<float>(DropdownToggleElement.ArrowAnimationProperties.ArrowRotation);
 
@@ -144,7 +144,7 @@ namespace RadialMenu.Controls.DropDown.DropdownToggle.Rendering.Drawers
             RenderTarget.Save();
 
             // Translate to the arrow's center
-            var centerX = arrowCenterX + arrowSize / 2;
+            var centerX = arrowLeft + arrowSize / 2;
             var centerY = arrowCenterY;
             
             // Apply rotation around the center
@@ -161,9 +161,9 @@ namespace RadialMenu.Controls.DropDown.DropdownToggle.Rendering.Drawers
                 // Arrow points (pointing down)
                 var points = new[]
                 {
-                    new SKPoint(arrowCenterX + (arrowSize - width) / 2f, arrowCenterY - height / 2f),     // Left point
-                    new SKPoint(arrowCenterX + (arrowSize - width) / 2f + width, arrowCenterY - height / 2f), // Right point
-                    new SKPoint(arrowCenterX + arrowSize / 2, arrowCenterY + height / 2)            // Bottom point
+                    new SKPoint(arrowLeft + (arrowSize - width) / 2f, arrowCenterY - height / 2f),     // Left point
+                    new SKPoint(arrowLeft + (arrowSize - width) / 2f + width, arrowCenterY - height / 2f), // Right point
+                    new SKPoint(arrowLeft + arrowSize / 2, arrowCenterY + height / 2)            // Bottom point
                 };
 
                 arrowPath.MoveTo(points[0]);

@@ -21,22 +21,22 @@ namespace RadialMenu.Controls.DropDown.DropdownToggle.Rendering.Renderer
     /// </summary>
     /// <param name="screenScaleService">Provides screen scale for HiDPI display handling</param>
     /// <param name="drawerFactory">Factory to create the appropriate drawer for this element</param>
-    /// <param name="pathbuilderService">Service for building paths for hit testing and masks</param>
+    /// <param name="pathBuilderService">Service for building paths for hit testing and masks</param>
     internal class DropdownToggleRenderer(
         IScreenScaleService screenScaleService,
         IDrawerFactory<DropdownToggleElement> drawerFactory,
-        IPathBuilderCacheService<DropdownToggleElement> pathbuilderService)
-        : ControlRendererBase<DropdownToggleElement, DropdownToggleRenderData>(screenScaleService, drawerFactory, pathbuilderService)
+        IPathBuilderCacheService<DropdownToggleElement> pathBuilderService)
+        : ControlRendererBase<DropdownToggleElement, DropdownToggleRenderData>(screenScaleService, drawerFactory, pathBuilderService)
     {
         /// <inheritdoc/>
         public override bool Animate(float elapsedMs, DropdownToggleRenderData renderData)
         {
-            var flag = elapsedMs != -1 && renderData.Toggle.ComponentAnimationController.Update(elapsedMs);
-            if (flag || elapsedMs == -1)
+            var hasUpdate = elapsedMs != -1 && renderData.Toggle.ComponentAnimationController.Update(elapsedMs);
+            if (hasUpdate || elapsedMs == -1)
             {
                 renderData.Toggle.UpdateAnimationSnapshot();
             }
-            return flag || elapsedMs == -1;
+            return hasUpdate || elapsedMs == -1;
         }
 
         /// <inheritdoc/>

@@ -4,6 +4,6 @@ using RadialMenu.Settings;
 namespace RadialMenu.Controls.DropDown.Popup.Shadow.Rendering;
 
 internal record ShadowRenderData(
-    ShadowModel ShadowControl,
+    ShadowModel Shadow,
     ShadowSettings ShadowSettings
 );

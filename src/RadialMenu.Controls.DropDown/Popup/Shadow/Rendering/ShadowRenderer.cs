@@ -14,11 +14,11 @@ namespace RadialMenu.Controls.DropDown.Popup.Shadow.Rendering;
 internal class ShadowRenderer(
     IScreenScaleService screenScaleService,
     IDrawerFactory<ShadowModel>? drawerFactory = null,
-    IPathBuilderCacheService<ShadowModel>? pathBuilderFactory = null)
+    IPathBuilderCacheService<ShadowModel>? pathBuilderService = null)
     : ControlRendererBase<ShadowModel, ShadowRenderData>(
         screenScaleService,
         drawerFactory,
-        pathBuilderFactory)
+        pathBuilderService)
 {
     public override bool Animate(float elapsedMs, ShadowRenderData renderData) => true;
 
@@ -31,7 +31,7 @@ internal class ShadowRenderer(
             return false;
 
         var shadowPath = PathBuilderService
-            .GetPathBuilder(renderData!.ShadowControl, PathUsage.Mask, context, ScreenScaleService)
+            .GetPathBuilder(renderData!.Shadow, PathUsage.Mask, context, ScreenScaleService)
             ?.BuildPath();
 
         if (shadowPath == null)

@@ -16,8 +16,8 @@ namespace RadialMenu.Controls.DropDown.DropdownToggle.Rendering.Renderer.PathBui
             RadialMenu.Utilities.Loggers.LoggersManager.GetLogger(RadialMenu.Utilities.Loggers.LoggerType.INFO).Debug($"Build path for Element={Element.GetType()}, Path Usage={Usage}");
             var pathResult = new SKPath();
             // Scale the dimensions and corner radius
-            float scaledWidth = ScaleService.ScaleValue((float)Element.Width);
-            float scaledHeight = ScaleService.ScaleValue((float)Element.Height);
+            float scaledWidth = ScaleService.ScaleValue(Element.Width);
+            float scaledHeight = ScaleService.ScaleValue(Element.Height);
             float scaledCornerRadius = ScaleService.ScaleValue(Element.DropdownTheme.Toggle.CornerRadius);
             // Create a rounded rectangle path
             var rect = new SKRect(0, 0, scaledWidth, scaledHeight);
