@@ -137,7 +137,8 @@ namespace RadialMenu.Controls.DropDown
             // Offset of the popup from the toggle
             var relativeOffset = new PointF(0, 0);
 
-            // Create popup instance
+            // Close the popup of an earlier load, then create the popup instance
+            _popup?.Close();
             _popup = new DropDownPopupForm(
                 _viewModel.Items,
                 _viewModel.Theme,

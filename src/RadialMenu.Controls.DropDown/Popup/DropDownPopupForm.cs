@@ -21,6 +21,8 @@ namespace RadialMenu.Controls.DropDown.Popup
         DropDownTheme _theme;
         Settings.ShadowSettings _shadowSettings;
         PointF _relativeOffset;
+        bool _isShown;
+        static bool _isStyleAdded;
 
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler Hidden;
@@ -57,8 +59,9 @@ namespace RadialMenu.Controls.DropDown.Popup
 
         public void Show()
         {
-            if (_parentForm == null)
+            if (!_isShown)
             {
+                _isShown = true;
                 _parentForm = _anchorControl.ParentWindow as Form;
                 if (_parentForm != null)
                 {
@@ -95,7 +98,7 @@ namespace RadialMenu.Controls.DropDown.Popup
                 return;
 
             PointF anchorScreenPos = _anchorControl.PointToScreen(PointF.Empty);
-            PointF popupScreenPos = new PointF(anchorScreenPos.X, anchorScreenPos.Y + _anchorControl.Height + 2);
+            PointF popupScreenPos = new PointF(anchorScreenPos.X + _relativeOffset.X, anchorScreenPos.Y + _anchorControl.Height + 2 + _relativeOffset.Y);
             Location = new Point((int)popupScreenPos.X, (int)popupScreenPos.Y);
             _shadowForm?.UpdatePosition(Location);
         }
@@ -155,11 +158,15 @@ namespace RadialMenu.Controls.DropDown.Popup
 
         protected void SetupPlatformSpecificProperties()
         {
-            Styles.Add<DropDownPopupForm>("DropDownPopupFormStyle", _MacOsStyle);
+            if (!_isStyleAdded)
+            {
+                Styles.Add<DropDownPopupForm>("DropDownPopupFormStyle", _MacOsStyle);
+                _isStyleAdded = true;
+            }
             this.Style = "DropDownPopupFormStyle";
         }
 
-        private void _MacOsStyle(DropDownPopupForm form)
+        private static void _MacOsStyle(DropDownPopupForm form)
         {
             form.BackgroundColor = Colors.Transparent;
 
@@ -167,7 +174,7 @@ namespace RadialMenu.Controls.DropDown.Popup
             var transparent = NSColor.FromRgba(0, 0, 0, 0);
             controlObject.GetType().GetProperty("BackgroundColor").SetValue(controlObject, transparent);
 
-            var nsWindow = (NSWindow)form?.Handler.GetType().GetProperty("Control").GetValue(this.Handler);
+            var nsWindow = (NSWindow)form?.Handler.GetType().GetProperty("Control").GetValue(form.Handler);
             nsWindow.HasShadow = false;
             nsWindow.Level = NSWindowLevel.Floating;
             nsWindow.HidesOnDeactivate = false;

@@ -22,22 +22,27 @@ namespace RadialMenu.Controls.DropDown.Popup
         private ShadowSettings _shadowSettings;
         private float _shadowPaddingLeft;
         private float _shadowPaddingTop;
+        private static bool _isStyleAdded;
 
         protected void SetupPlatformSpecificProperties()
         {
-            Styles.Add<DropDownShadowForm>("MacOsStyle", _MacOsStyle);
+            if (!_isStyleAdded)
+            {
+                Styles.Add<DropDownShadowForm>("MacOsStyle", _MacOsStyle);
+                _isStyleAdded = true;
+            }
             this.Style = "MacOsStyle";
         }
 
-        private void _MacOsStyle(DropDownShadowForm form)
+        private static void _MacOsStyle(DropDownShadowForm form)
         {
-            BackgroundColor = Colors.Transparent;
+            form.BackgroundColor = Colors.Transparent;
 
             var controlObject = form?.ControlObject;
             var transparent = NSColor.FromRgba(0, 0, 0, 0);
             controlObject.GetType().GetProperty("BackgroundColor").SetValue(controlObject, transparent);
 
-            var nsWindow = (NSWindow)form?.Handler.GetType().GetProperty("Control").GetValue(this.Handler);
+            var nsWindow = (NSWindow)form?.Handler.GetType().GetProperty("Control").GetValue(form.Handler);
             nsWindow.HasShadow = false;
             nsWindow.Level = NSWindowLevel.Floating;
             nsWindow.HidesOnDeactivate = false;

@@ -116,6 +116,7 @@ namespace RadialMenu.Controls.DropDown.ViewModels
 
             if (previousSelectedKey != null)
             {
+                SelectItem(-1, raiseEvent: false);
                 SelectItemByKey(previousSelectedKey, raiseEvent: false);
                 return;
             }
@@ -152,10 +153,7 @@ namespace RadialMenu.Controls.DropDown.ViewModels
             foreach (var it in _Items) it.IsSelected = false;
 
             var item = _Items.FirstOrDefault(x => x.Text == text);
-            if (item != null)
-            {
-                SelectItem(_Items.IndexOf(item), raiseEvent);
-            }
+            SelectItem(item != null ? _Items.IndexOf(item) : -1, raiseEvent);
         }
 
         public void SelectItemByKey(object key, bool raiseEvent = true)
