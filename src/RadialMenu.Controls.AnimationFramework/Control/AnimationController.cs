@@ -123,9 +123,9 @@ public class AnimationController : IAnimationController
         // Check if there's already an animation with higher priority for this property
         if (_ActiveAnimations.TryGetValue(propertyName, out var existingAnimation))
         {
-            if (existingAnimation.Priority > priority)
+            if (existingAnimation.Priority > priority && existingAnimation.State == AnimationState.Playing)
             {
-                // Existing animation has higher priority, don't start new one
+                // Existing animation is playing with higher priority, don't start new one
                 return null;
             }
 
@@ -478,6 +478,10 @@ public class AnimationController : IAnimationController
         {
             _ActiveAnimations.Remove(propertyName);
         }
+
+        // The current priority is that of the animations still playing
+        CurrentPriority = _ActiveAnimations.Values.Where(a => a.State == AnimationState.Playing)
+            .Select(a => a.Priority).DefaultIfEmpty(AnimationPriority.Low).Max();
 
         // Update animation groups
         var completedGroups = new List<string>();
