@@ -298,9 +298,9 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel
         private void _CreateUIElements()
         {
             CentralCircle center = new(Guid.NewGuid(), _RadialMenuSettings);
-            _UpdateCentralCirclePos();
-
             UIPositionnedElements.Add(center);
+
+            _UpdateCentralCirclePos();
         }
 
         private void _ApplyRadialSettingsToMenuHierarchy()

@@ -144,12 +144,6 @@ namespace RadialMenu.Controls.RadialMenu.ViewModel.Mouse.Handlers
                     LoggersManager.GetLogger(LoggerType.Event).Debug($"Raise event <Menu enter>, submenu Level={_HoveredSubMenu.Level}, ID={_HoveredSubMenu.ID}, Segment ID={_HoveredMenuItem?.ID.ToString() ?? "-"}");
                     RaiseSubMenuEnter(_HoveredSubMenu, CreateRadialMenuEventArgs(e));
 
-                    if (_PreviousHoveredMenuItem != null)
-                    {
-                        LoggersManager.GetLogger(LoggerType.Event).Debug($"Raise event <Segment leave>, segment ID={_PreviousHoveredMenuItem.ID}");
-                        RaiseMenuItemLeave(_PreviousHoveredMenuItem, CreateRadialMenuEventArgs(e));
-                    }
-
                     if (_HoveredMenuItem != null)
                     {
                         LoggersManager.GetLogger(LoggerType.Event).Debug($"Raise event <Segment enter>, segment ID={_HoveredMenuItem.ID}");
