@@ -207,6 +207,7 @@ public static class IconFileUtility
             return null;
         }
 
+        List<IconFrame>? loadedFrames = null;
         try
         {
             var manifestJson = File.ReadAllText(manifestPath);
@@ -217,12 +218,13 @@ public static class IconFileUtility
                 return null;
             }
 
-            var loadedFrames = new List<IconFrame>(manifest.Frames.Count);
+            loadedFrames = new List<IconFrame>(manifest.Frames.Count);
             foreach (var entry in manifest.Frames)
             {
                 if (entry == null || string.IsNullOrEmpty(entry.FileName))
                 {
                     LoggersManager.GetLogger(LoggerType.APP_LOG).Warn("Invalid frame entry in manifest: " + manifestPath);
+                    loadedFrames.ForEach(frame => frame.Bitmap.Dispose());
                     return null;
                 }
 
@@ -230,6 +232,7 @@ public static class IconFileUtility
                 if (!File.Exists(framePath))
                 {
                     LoggersManager.GetLogger(LoggerType.APP_LOG).Warn("Missing icon frame file: " + framePath);
+                    loadedFrames.ForEach(frame => frame.Bitmap.Dispose());
                     return null;
                 }
 
@@ -246,6 +249,7 @@ public static class IconFileUtility
         catch (Exception ex)
         {
             LoggersManager.GetLogger(LoggerType.APP_LOG).Warn("Failed to load multi-frame icon directory " + framesDirectory + ": " + ex.Message);
+            loadedFrames?.ForEach(frame => frame.Bitmap.Dispose());
             return null;
         }
     }
