@@ -191,6 +191,8 @@ namespace Native.Platform.Control.Wpf
         {
             if (_eglContext != IntPtr.Zero && _eglDisplay != IntPtr.Zero)
             {
+                // Unbind the context from this thread, or EGL defers its release
+                EGL.MakeCurrent(_eglDisplay, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
                 EGL.DestroyContext(_eglDisplay, _eglContext);
             }
             _eglContext = IntPtr.Zero;
