@@ -22,7 +22,6 @@ namespace RadialMenu.Controls.DropDown.Popup
         Settings.ShadowSettings _shadowSettings;
         PointF _relativeOffset;
         bool _isShown;
-        static bool _isStyleAdded;
 
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler Hidden;
@@ -156,13 +155,14 @@ namespace RadialMenu.Controls.DropDown.Popup
             UpdatePosition();
         }
 
+        // The style is registered once for the class, so no form is kept by the registry
+        static DropDownPopupForm()
+        {
+            Styles.Add<DropDownPopupForm>("DropDownPopupFormStyle", _MacOsStyle);
+        }
+
         protected void SetupPlatformSpecificProperties()
         {
-            if (!_isStyleAdded)
-            {
-                Styles.Add<DropDownPopupForm>("DropDownPopupFormStyle", _MacOsStyle);
-                _isStyleAdded = true;
-            }
             this.Style = "DropDownPopupFormStyle";
         }
 

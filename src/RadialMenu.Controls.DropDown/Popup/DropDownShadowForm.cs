@@ -22,15 +22,15 @@ namespace RadialMenu.Controls.DropDown.Popup
         private ShadowSettings _shadowSettings;
         private float _shadowPaddingLeft;
         private float _shadowPaddingTop;
-        private static bool _isStyleAdded;
+
+        // The style is registered once for the class, so no form is kept by the registry
+        static DropDownShadowForm()
+        {
+            Styles.Add<DropDownShadowForm>("MacOsStyle", _MacOsStyle);
+        }
 
         protected void SetupPlatformSpecificProperties()
         {
-            if (!_isStyleAdded)
-            {
-                Styles.Add<DropDownShadowForm>("MacOsStyle", _MacOsStyle);
-                _isStyleAdded = true;
-            }
             this.Style = "MacOsStyle";
         }
 

@@ -150,10 +150,7 @@ namespace RadialMenu.Controls.DropDown.ViewModels
         /// </summary>
         public void SelectItem(string text, bool raiseEvent = true)
         {
-            foreach (var it in _Items) it.IsSelected = false;
-
-            var item = _Items.FirstOrDefault(x => x.Text == text);
-            SelectItem(item != null ? _Items.IndexOf(item) : -1, raiseEvent);
+            SelectItem(_Items.FindIndex(x => x.Text == text), raiseEvent);
         }
 
         public void SelectItemByKey(object key, bool raiseEvent = true)
